@@ -1,0 +1,111 @@
+using UnityEngine;
+
+public class RewardAdRegion : MonoBehaviour
+{
+    public static RewardAdRegion instance = null;
+    public GameObject RubyFly;
+    public GameObject startCoin;
+    [HideInInspector]
+    public static bool isFristClick;
+    public bool isAllowReward;
+    /// <summary>
+    /// Runs every frame from Update. The coin icon shows only while a rewarded video is loaded, and
+    /// isAllowReward is cleared every frame too.
+    /// </summary>
+    public void setAd() {
+        if (AdController.instance.IsLoadeRewardVideoAdSuccess())
+        {
+            startCoin.gameObject.SetActive(true);
+            Prefs.isShowFreeReward = false;
+        }
+        else
+        {
+            startCoin.gameObject.SetActive(false);
+            Prefs.isShowFreeReward=true;
+        }
+        isAllowReward = false;
+    }
+    /// <summary>
+    /// The first click shows an explanation dialog instead of an ad. Later clicks play the ad and
+    /// allow a single reward.
+    /// </summary>
+    public void showAD() {
+        if (CUtils.IsFirstClickRewardAdRegion())
+        {
+            isFristClick = true;
+            AdRewardExplainDialog.From = 1;
+            DialogController.instance.ShowDialog(DialogType.RewardAdExplain, DialogShow.REPLACE_CURRENT);
+            AdController.instance.setFreeCallBack(null);
+        }
+        else {
+            // isAllowReward is cleared by the next Update, so adReward credits only if the ad
+            // callback arrives while it is still set.
+            isAllowReward = true;
+            AdController.instance.ShowRewardVideoAd();
+            AdController.instance.setFreeCallBack(new CallBack());
+        }
+    }
+
+    public  class CallBack : FreeCallBack{
+
+        public void adLoaded()
+        {
+            if (Prefs.isShowFreeReward)
+            {
+                Prefs.isShowFreeReward = false;
+                RewardAdRegion.instance.startCoin.SetActive(true);
+            }
+        }
+
+        public void adReward()
+        {
+            if (RewardAdRegion.instance.isAllowReward)
+            {
+                RewardAdRegion.instance.isAllowReward = false;
+                // Random.Range with ints excludes the upper bound, so the bonus is 40 to 69 coins.
+                int radomNum = UnityEngine.Random.Range(40, 70);
+                DialogController.instance.ShowDialog(DialogType.RewardAd, DialogShow.REPLACE_CURRENT);
+                AdRewardDialog.instance.SetCoinCount(radomNum);
+
+                RewardAdRegion.instance.startCoin.SetActive(false);
+            }
+        }
+
+        /// <summary>
+        /// Clears the callback and loads the next ad, so later ad events do not reach this handler.
+        /// </summary>
+        public void adClose(bool isReward)
+        {
+            AdController.instance.setFreeCallBack(null);
+            AdController.instance.LoadRewardVideoAd();
+            if(!isReward)
+            RewardAdRegion.instance.startCoin.SetActive(false);
+        }
+    }
+
+   
+
+    public interface FreeCallBack
+    {
+        void adLoaded();
+        void adReward();
+        void adClose(bool isReward);
+    }
+
+    protected virtual void Awake()
+    {
+        instance = this;
+    }
+
+    void Start()
+    {
+
+    }
+
+
+    // Update is called once per frame
+    void Update()
+    {
+        setAd();
+    }
+}
