@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using TakePhotograph;
 using CommonSdk.API;
 using System;
-using PureDraw.UI;
 using CommonSdk;
 
 public class AdController : MonoBehaviour

@@ -42,7 +42,7 @@ public class BottomBanner : MonoBehaviour {
         {
             doDestory = false;
             adCommonManager.LoadAd(gameObject);
-            adCommonManager.Show();
+            adCommonManager.Show(0);
         }
 
     }    

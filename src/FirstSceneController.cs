@@ -1,5 +1,6 @@
 using UnityEngine;
 using Stores;
+using ZKWCryptoPlayerPrefs;
 
 public class FirstSceneController : MonoBehaviour { 
 	public static FirstSceneController instance;

@@ -32,16 +32,6 @@ namespace CommonSdk
         none
     }
 
-    public interface CommonSdkParamsInterface
-    {
-        string GetParamString();
-        int GetInt(string key, int defaultValue);
-        string GetString(string key, string defaultValue);
-        double GetDouble(string key, double defaultValue);
-        bool GetBoolean(string key, bool defaultValue);
-        long GetLong(string key, long defaultValue);
-    }
-
     public interface CommonSdkPriorityInterface
     {
         List<string> GetPriorityList(string unitId, bool isUseDefaultConfig);
