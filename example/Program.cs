@@ -75,6 +75,7 @@ public static class Program
             }
             Frames(0.3);
         }
+        EngineHost.Quit();
         Console.WriteLine("Bye.");
     }
 }

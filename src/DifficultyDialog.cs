@@ -27,5 +27,6 @@ public class DifficultyDialog : Dialog
 		GameState.difficulty = difficulty;
 		StatisticAnalysis.GameStart("First");
 		Close();
+		CUtils.LoadScene(2);
 	}
 }

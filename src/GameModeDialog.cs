@@ -36,6 +36,7 @@ public class GameModeDialog : Dialog
 			StatisticAnalysis.GameStart("First");
 
 			Close();
+			CUtils.LoadScene(3);
 		}
 	}
 
