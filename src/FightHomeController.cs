@@ -86,6 +86,7 @@ public class FightHomeController : BaseController
         {
             StatisticAnalysis.QuickMatchStart("Guest", "Home");
         }
+        CUtils.LoadScene(7, false);
     }
 
     private void OnFacebookLoginComplete()
@@ -111,6 +112,7 @@ public class FightHomeController : BaseController
     /// </summary>
     private void OnGetUserInfo(string result)
     {
+        DialogController.instance.CloseDialog(DialogType.Loading);
         if (!string.IsNullOrEmpty(result))
         {
             JSONNode userInfo = JSON.Parse(result);

@@ -26,6 +26,7 @@ public class HomeController : BaseController
 
     private const int PLAY = 0;
     private const int FACEBOOK = 1;
+    private const int ONLINE = 2;
 
     public void OnClick(int index)
     {
@@ -45,6 +46,9 @@ public class HomeController : BaseController
                 {
                     FacebookController.instance.LoginFacebook();
                 }
+                break;
+            case ONLINE:
+                CUtils.LoadScene(6, false);
                 break;
         }
         Sound.instance.PlayButton(Sound.Button.Default);
