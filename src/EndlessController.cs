@@ -166,6 +166,7 @@ public class EndlessController : BaseController {
             // This runs once per run-out, since the countdown stays off until setChectTimer turns
             // it back on.
             checkTimer = false;
+            timeUptimeValue = 0;
             // The extension is offered at most once per run, and only if a rewarded video has
             // loaded; otherwise the results are shown straight away.
             if (firstShowTimeUp && AdController.instance.IsLoadeRewardVideoAdSuccess()) {

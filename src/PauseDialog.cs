@@ -33,6 +33,7 @@ public class PauseDialog : Dialog
             {
                 StatisticAnalysis.GameQuit(Hint.instance.HintOneNumber, Hint.instance.HintTwoNumber, EndlessController.instance.GetPlayTime(), EndlessQuestionBg.instance.GetAnserNumber(), Hint.instance.HintReWard);
             }
+            CUtils.LoadScene(1);
         }
 
         this.Close();
