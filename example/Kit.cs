@@ -4,6 +4,18 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
+// A button's int argument, as the inspector passes it to OnButtonClick(int).
+public class IntButton : MonoBehaviour
+{
+    public int value;
+    public Component target;
+
+    public void Press()
+    {
+        target.SendMessage("OnButtonClick", value);
+    }
+}
+
 public static class Kit
 {
     public static GameObject Obj(string name, Transform parent = null, string tag = null)
@@ -63,5 +75,15 @@ public static class Kit
             Btn("Close", dialog.transform, closeLabel, dialog.Close);
         }
         return dialog;
+    }
+
+    public static Button IntBtn(Component target, Transform parent, string label, int value)
+    {
+        var button = Btn(label.Replace(" ", ""), parent, label, null);
+        var press = button.gameObject.AddComponent<IntButton>();
+        press.value = value;
+        press.target = target;
+        button.onClick.AddListener(press.Press);
+        return button;
     }
 }

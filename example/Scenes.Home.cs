@@ -3,14 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-// A prefab button passing its value to OnButtonClick(int) of a dialog in the same prefab.
-public class HomeIntButton : MonoBehaviour
-{
-    public int value;
-    public Component target;
-    public void Press() => target.SendMessage("OnButtonClick", value);
-}
-
 // Stands in for the reward box's reveal clip, whose end event calls DailyRewardEvent.OnAnimationEnd.
 public class HomeBoxClip : MonoBehaviour
 {
@@ -34,11 +26,7 @@ public static partial class Scenes
     {
         for (int i = 0; i < labels.Length; i++)
         {
-            var b = Kit.Btn(labels[i], content.transform, labels[i], null);
-            var w = b.gameObject.AddComponent<HomeIntButton>();
-            w.target = dialog;
-            w.value = labels.Length == 2 ? -1 - i : i;
-            b.onClick.AddListener(w.Press);
+            Kit.IntBtn(dialog, content.transform, labels[i], labels.Length == 2 ? -1 - i : i);
         }
     }
 

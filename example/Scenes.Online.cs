@@ -2,18 +2,6 @@ using NSUListView;
 using UnityEngine;
 using UnityEngine.UI;
 
-// A dialog button's int argument, as the inspector passes it to OnButtonClick(int).
-public class OnlineIntButton : MonoBehaviour
-{
-    public int value;
-    public Dialog target;
-
-    public void Press()
-    {
-        target.SendMessage("OnButtonClick", value);
-    }
-}
-
 public static partial class Scenes
 {
     static GameObject Panel(string name, Transform parent, bool active = true)
@@ -21,15 +9,6 @@ public static partial class Scenes
         var go = Kit.Obj(name, parent);
         go.SetActive(active);
         return go;
-    }
-
-    static void IntBtn(Dialog d, string label, int value)
-    {
-        var b = Kit.Btn(label.Replace(" ", ""), d.transform, label, null);
-        var w = b.gameObject.AddComponent<OnlineIntButton>();
-        w.value = value;
-        w.target = d;
-        b.onClick.AddListener(w.Press);
     }
 
     // A player's card: Name text and DefaultIcon/Icon avatar.
@@ -112,8 +91,8 @@ public static partial class Scenes
         var dc = Canvas(out var canvas);
         var d = dc.baseDialogs;
         var login = Kit.Dialog<FbLoginDialog>("FBLogin", "Log in with Facebook to save your progress and play with friends", null);
-        IntBtn(login, "Continue", 1);
-        IntBtn(login, "Close", 0);
+        Kit.IntBtn(login, login.transform, "Continue", 1);
+        Kit.IntBtn(login, login.transform, "Close", 0);
         d[(int)DialogType.FBLogin] = login;
         var save = Kit.Dialog<SaveConflictDialog>("SaveConflict", "Which progress do you keep?", null);
         save.exitingData = Kit.Obj("Server", save.transform);
@@ -125,8 +104,8 @@ public static partial class Scenes
             Kit.Label("Name", p, names[i % 4]);
             Kit.Label("Text", p);
         }
-        IntBtn(save, "Use Server", 0);
-        IntBtn(save, "Use Device", 1);
+        Kit.IntBtn(save, save.transform, "Use Server", 0);
+        Kit.IntBtn(save, save.transform, "Use Device", 1);
         d[(int)DialogType.SaveConflict] = save;
         Header(canvas);
         var toast = Kit.Add<Toast>("Toast", canvas);

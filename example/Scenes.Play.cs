@@ -5,18 +5,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
-// A button's int argument, as the inspector passes it to OnButtonClick(int).
-public class PlayIntButton : MonoBehaviour
-{
-    public int value;
-    public Dialog target;
-
-    public void Press()
-    {
-        target.SendMessage("OnButtonClick", value);
-    }
-}
-
 // The win dialogs' opening clip: its end event calls winAniEnd.setAniEnd.
 public class PlayWinClip : MonoBehaviour
 {
@@ -42,15 +30,6 @@ public static partial class Scenes
         return (UnityAction)Delegate.CreateDelegate(typeof(UnityAction), target, method);
     }
 
-    static void PlayArgBtn(Dialog d, Transform parent, string label, int value)
-    {
-        var b = Kit.Btn(label.Replace(" ", ""), parent, label, null);
-        var w = b.gameObject.AddComponent<PlayIntButton>();
-        w.value = value;
-        w.target = d;
-        b.onClick.AddListener(w.Press);
-    }
-
     // What both play scenes hold: the dialogs, the coin header, the top bar, the banner, the board, the hints.
     // The board's classes differ by mode but share their field names.
     static DialogController PlayScene<TBg, TQ, TA, TC>(bool endless, out dynamic bg, out dynamic q, out dynamic a)
@@ -61,8 +40,8 @@ public static partial class Scenes
         var cvs = canvas.GetComponent<Canvas>() ?? canvas.gameObject.AddComponent<Canvas>();
         var pause = Kit.Dialog<PauseDialog>("Pause", "Paused", null);
         pause.image = Kit.Add<Image>("Icon", pause.transform);
-        PlayArgBtn(pause, pause.transform, "Resume", 0);
-        PlayArgBtn(pause, pause.transform, "Quit", 1);
+        Kit.IntBtn(pause, pause.transform, "Resume", 0);
+        Kit.IntBtn(pause, pause.transform, "Quit", 1);
         dc.baseDialogs[(int)DialogType.Pause] = pause;
         Header(canvas);
         var bar = Kit.Obj("Bar", canvas);
@@ -161,8 +140,8 @@ public static partial class Scenes
         up.image = Kit.Add<Image>("Icon", up.transform);
         up.Content = Kit.Obj("Content", up.transform);
         Kit.Label("Offer", up.Content.transform, "Watch a video for 30 more seconds?");
-        PlayArgBtn(up, up.Content.transform, "Watch", 1);
-        PlayArgBtn(up, up.Content.transform, "No thanks", 0);
+        Kit.IntBtn(up, up.Content.transform, "Watch", 1);
+        Kit.IntBtn(up, up.Content.transform, "No thanks", 0);
         dc.baseDialogs[(int)DialogType.TimeUp] = up;
         dc.baseDialogs[(int)DialogType.EndlessWin] = PlayWin<EndlessWinDialog>("EndlessWin", "Result");
     }
