@@ -1,0 +1,174 @@
+using System;
+using System.IO;
+using Assets.SimpleAndroidNotifications;
+using UnityEngine;
+using Xunit;
+using ZKWCryptoPlayerPrefs;
+
+// Jobs 1-5 and 16-19 of the design, played through the host's Home and Category scenes.
+public class HomeJobTests : GameTest
+{
+    static string Today => DateTime.Now.ToString("yyyy-MM-dd");
+
+    static string Printed(Action play)
+    {
+        var old = Console.Out;
+        var sw = new StringWriter();
+        Console.SetOut(sw);
+        try { play(); } finally { Console.SetOut(old); }
+        return sw.ToString();
+    }
+
+    [Fact]
+    public void Job01_FirstLaunchSetsUpTheGuestAndShowsHome()
+    {
+        Boot();
+        var look = Look();
+        Assert.Contains("Scene: Home", look);
+        Assert.Contains("Balance: 100\n", look);
+        Assert.Contains("Free coins", look);
+        Assert.DoesNotContain("Dialogs:", look);
+        Assert.True(CUtils.IsGameInitialzied());
+        Assert.Equal(Today, CUtils.GetInstallTimeInDays());
+        Assert.StartsWith("guest", PlayerUtil.GetUserId());
+    }
+
+    [Fact]
+    public void Job02_DailyRewardOnALaterDayDoubledAndOncePerDay()
+    {
+        Boot();
+        CPlayerPrefs.SetString("install_day", DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd"));
+        Boot();
+        Assert.Contains("Dialogs: DailyReward", Look());
+        Click("Box 2");
+        Click("Get 2X");
+        Click("Claim", 3);
+        int gained = CurrencyController.GetBalance() - 100;
+        Assert.InRange(gained, 80, 138);
+        Assert.Equal(0, gained % 2);
+        Assert.Contains("Balance: " + (100 + gained), Look());
+        Assert.DoesNotContain("Dialogs:", Look());
+        Boot();
+        Assert.DoesNotContain("Dialogs:", Look());
+    }
+
+    [Fact]
+    public void Job03_FreeCoinsExplainOnceThenPayOut()
+    {
+        Boot();
+        Click("Free coins");
+        Assert.Contains("Dialogs: RewardAdExplain", Look());
+        Click("Watch", 0.5f);
+        Click("Claim", 2);
+        int first = CurrencyController.GetBalance();
+        Assert.InRange(first, 140, 169);
+        Click("Free coins", 0.5f);
+        Assert.Contains("Dialogs: RewardAd(Clone)", Look());
+        Click("Claim", 2);
+        Assert.InRange(CurrencyController.GetBalance() - first, 40, 69);
+        Assert.Contains("Balance: " + CurrencyController.GetBalance(), Look());
+    }
+
+    [Fact]
+    public void Job04_CategoriesListedUnlockedFirstAndEscapeGoesHome()
+    {
+        Boot();
+        CUtils.SaveServerUnloce("2");
+        Click("Play");
+        Assert.Matches("Name: FRUITS\n.*Name: ANIMALS\n.*Lock: Locked\n", Look());
+        EngineHost.KeyDown(KeyCode.Escape);
+        Host.Run(1);
+        Assert.Contains("Scene: Home", Look());
+    }
+
+    [Fact]
+    public void Job05_UnlockCosts500AndIsSaved()
+    {
+        Boot();
+        Click("Play");
+        Click("FRUITS");
+        Assert.Contains("don't have enough coins", Look());
+        Assert.Contains("Buttons: Cancel\n", Look());
+        Click("Cancel");
+        CurrencyController.SetBalance(600);
+        Click("FRUITS");
+        Click("Unlock", 3);
+        Assert.Equal(100, CurrencyController.GetBalance());
+        Assert.DoesNotContain("Locked", Look());
+        Boot();
+        Click("Play");
+        Assert.Contains("Name: FRUITS", Look());
+        Assert.DoesNotContain("Locked", Look());
+    }
+
+    [Fact]
+    public void Job16_AdsComeThroughTheWaterfallWithDefaultIds()
+    {
+        Host.Boot();
+        Application.internetReachability = NetworkReachability.NotReachable;
+        Host.Run(1);
+        Assert.DoesNotContain("Free coins", Look());
+        Assert.False(AdController.instance.ShowIntersitialAd());
+        Boot();
+        Assert.Contains("Free coins", Look());
+        Assert.True(AdController.instance.IsLoadeRewardVideoAdSuccess());
+        var printed = Printed(() =>
+        {
+            Assert.True(AdController.instance.ShowIntersitialAd());
+            Click("Play");
+            Click("ANIMALS");
+            Click("Normal");
+            Click("Beginner", 2);
+        });
+        Assert.Contains("[ad] interstitial shown (default-inter-1)", printed);
+        Assert.Contains("[ad] banner shown (default-banner-1)", printed);
+    }
+
+    [Fact]
+    public void Job17_ReminderAt20WhileAwayCancelledOnReturn()
+    {
+        Boot();
+        var due = DateTime.Today.AddHours(20);
+        if (DateTime.Now >= due)
+        {
+            due = due.AddDays(1);
+        }
+        NotificationManager.Pending.Clear();
+        EngineHost.Pause(true);
+        Assert.InRange(Assert.Single(NotificationManager.Pending).due, due.AddMinutes(-1), due.AddMinutes(1));
+        EngineHost.Pause(false);
+        Assert.Empty(NotificationManager.Pending);
+        EngineHost.Quit();
+        Assert.InRange(Assert.Single(NotificationManager.Pending).due, due.AddMinutes(-1), due.AddMinutes(1));
+    }
+
+    [Fact]
+    public void Job18_ShopPurchaseIsAnsweredUnpaid()
+    {
+        Boot();
+        Click("Remove ads");
+        Click("Shop");
+        Assert.Contains("Dialogs: Shop", Look());
+        Assert.Matches("\\[store\\] purchase of .* not paid", Printed(() => Click("Buy coins")));
+        Assert.Equal(100, CurrencyController.GetBalance());
+    }
+
+    [Fact]
+    public void Job19_HomeButtonsAndTheirDialogs()
+    {
+        Boot();
+        Click("Settings");
+        Assert.Contains("Dialogs: Settings", Look());
+        Click("Close");
+        Assert.DoesNotContain("Dialogs:", Look());
+        Click("Rate");
+        var printed = Printed(() => Click("Yes"));
+        Assert.Contains("Open URL: market://details?id=", printed);
+        Click("Facebook");
+        Assert.True(CUtils.IsLogin());
+        Assert.Contains("Open URL: https://www.facebook.com/", Printed(() => Click("Facebook")));
+        Click("Quit");
+        Click("Yes");
+        Assert.True(EngineHost.QuitRequested);
+    }
+}
