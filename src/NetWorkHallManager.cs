@@ -22,7 +22,7 @@ public class NetWorkHallManager : MonoBehaviour
 
     public void StartMatchmaking(Action<string> callback)
     {
-        Request("matchmaking/start", "{}", NO_TICKET, callback);
+        Request("matchmaking/start", JsonConvert.SerializeObject(new { playerId = PlayerUtil.GetUserId() }), NO_TICKET, callback);
     }
 
     public void CheckMatchmaking(string ticketId, Action<string> callback)
@@ -58,12 +58,13 @@ public class NetWorkHallManager : MonoBehaviour
         }), "", null);
     }
 
-    // GET when body is null, else POST; offline or on any failure the callback gets the fallback text.
+    // GET when body is null, else POST; offline or on any failure the callback gets the fallback text,
+    // except that offline a matchmaking request answers nothing, so its search ends there (Retry starts anew).
     private void Request(string path, string body, string fallback, Action<string> callback)
     {
         if (Application.internetReachability == NetworkReachability.NotReachable)
         {
-            if (callback != null)
+            if (callback != null && !path.StartsWith("matchmaking/"))
             {
                 EngineHost.Post(() => callback(fallback));
             }

@@ -145,6 +145,12 @@ public class OnlineJobTests : GameTest, IDisposable
             Click("Online");
         }
         Click("Quick Match", 0.2f);
+        return Join();
+    }
+
+    // The second player's search, paired with the game's, up to the match.
+    Rival Join()
+    {
         var c = Pair()["GameSessionConnectionInfo"];
         var r = new Rival { tcp = new TcpClient("127.0.0.1", int.Parse((string)c["Port"])) };
         sockets.Add(r.tcp);
@@ -261,18 +267,33 @@ public class OnlineJobTests : GameTest, IDisposable
     }
 
     [Fact]
-    public void Job15_OfflineEndsAMatchAsALossAndASearchShowsRetry()
+    public void Job15_OfflineEndsAMatchAsALossAndASearchShowsRetryThatSearchesOnce()
     {
         Matched();
         Application.internetReachability = NetworkReachability.NotReachable;
         Reach("MatchResult");
         Assert.Equal(1, CUtils.GetFailCount());
-        Click("New Opponent", 2);
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        Click("New Opponent", 0.2f);
+        var w = EngineHost.LiveObjects().Select(o => o.GetComponent<WaitingController>()).First(c => c != null);
+        var ticket = typeof(WaitingController).GetField("ticketId", BindingFlags.NonPublic | BindingFlags.Instance);
+        Until(() => ticket.GetValue(w) != null);
+        var first = ticket.GetValue(w);
+        Application.internetReachability = NetworkReachability.NotReachable;
+        Thread.Sleep(200); // the poll in flight answers
+        Host.Run(2);
+        Assert.Contains("Status: You have disconnected", Look());
+        // A search left offline past its limit keeps its Retry.
+        typeof(WaitingController).GetField("startMatchTime", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(w, DateTime.Now.AddSeconds(-30));
+        Host.Run(5);
+        Assert.Null(ClientManager.Instance.aiPlayer);
         Assert.Contains("Status: You have disconnected", Look());
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-        Click("Retry");
-        Assert.Contains("Status: Finding", Look());
-        Assert.DoesNotContain("Retry", Look());
+        Click("Retry", 0.2f);
+        Until(() => ticket.GetValue(w) != first);
+        Join();
+        Assert.Contains("Rival/Name: Ann", Look());
+        Assert.Null(ClientManager.Instance.aiPlayer);
     }
 
     [Theory]

@@ -14,7 +14,7 @@ using Newtonsoft.Json.Linq;
 
 public sealed class Servers : IDisposable
 {
-    class Ticket { public string Id, Status = "SEARCHING", PlayerSession; public Session Session; public DateTime Seen = DateTime.Now; }
+    class Ticket { public string Id, Player, Status = "SEARCHING", PlayerSession; public Session Session; public DateTime Seen = DateTime.Now; }
 
     class Session
     {
@@ -153,7 +153,12 @@ public sealed class Servers : IDisposable
                 {
                     tickets.Remove(old.Id);
                 }
-                t = new Ticket { Id = "ticket-" + ++nextId };
+                t = new Ticket { Id = "ticket-" + ++nextId, Player = (string)JObject.Parse(body)["playerId"] };
+                // A player's new ticket replaces that player's earlier one, as a stop would.
+                foreach (var mine in tickets.Values.Where(o => t.Player != null && o.Player == t.Player).ToList())
+                {
+                    Hall("matchmaking/stop", mine.Id, "");
+                }
                 var rival = tickets.Values.FirstOrDefault(o => o.Status == "SEARCHING" && (DateTime.Now - o.Seen).TotalSeconds < 5);
                 tickets[t.Id] = t;
                 if (rival != null)
