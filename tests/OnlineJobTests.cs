@@ -172,6 +172,11 @@ public class OnlineJobTests : GameTest, IDisposable
         Assert.NotNull(ClientManager.Instance.aiPlayer);
     }
 
+    // The search screen's controller, and one of its private fields.
+    static WaitingController Search() => EngineHost.LiveObjects().Select(o => o.GetComponent<WaitingController>()).First(c => c != null);
+
+    static FieldInfo SearchField(string name) => typeof(WaitingController).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
+
     // "row,col,row,col" as (column, row, column, row).
     static int[] Cells(string answer)
     {
@@ -275,8 +280,8 @@ public class OnlineJobTests : GameTest, IDisposable
         Assert.Equal(1, CUtils.GetFailCount());
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         Click("New Opponent", 0.2f);
-        var w = EngineHost.LiveObjects().Select(o => o.GetComponent<WaitingController>()).First(c => c != null);
-        var ticket = typeof(WaitingController).GetField("ticketId", BindingFlags.NonPublic | BindingFlags.Instance);
+        var w = Search();
+        var ticket = SearchField("ticketId");
         Until(() => ticket.GetValue(w) != null);
         var first = ticket.GetValue(w);
         Application.internetReachability = NetworkReachability.NotReachable;
@@ -284,7 +289,7 @@ public class OnlineJobTests : GameTest, IDisposable
         Host.Run(2);
         Assert.Contains("Status: You have disconnected", Look());
         // A search left offline past its limit keeps its Retry.
-        typeof(WaitingController).GetField("startMatchTime", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(w, DateTime.Now.AddSeconds(-30));
+        SearchField("startMatchTime").SetValue(w, DateTime.Now.AddSeconds(-30));
         Host.Run(5);
         Assert.Null(ClientManager.Instance.aiPlayer);
         Assert.Contains("Status: You have disconnected", Look());
@@ -404,8 +409,8 @@ public class OnlineJobTests : GameTest, IDisposable
         Click("Online");
         Click("Quick Match");
         // The search limit is real time since the search began: move that start back instead of waiting.
-        var w = EngineHost.LiveObjects().Select(o => o.GetComponent<WaitingController>()).First(c => c != null);
-        var start = typeof(WaitingController).GetField("startMatchTime", BindingFlags.NonPublic | BindingFlags.Instance);
+        var w = Search();
+        var start = SearchField("startMatchTime");
         start.SetValue(w, DateTime.Now.AddSeconds(-19));
         var end = DateTime.Now.AddSeconds(0.5);
         Until(() => DateTime.Now > end);
