@@ -162,9 +162,8 @@ public class AdCommonManager
         // ms. For example, 1,500,000,000,000 ms is a 13-digit value. Refresh intervals are
         // compared in the same unit.
         long time = (ticks - startTime.Ticks) / 10000; //除10000调整为13位
-        // A type loaded less than its interval ago is skipped without advancing, so the waterfall
-        // stops here and neither OnNoshow nor a failure is reported. Throws KeyNotFoundException
-        // if adMode was not in the list used at construction.
+        // A type loaded less than its interval ago is skipped for the next one. Throws
+        // KeyNotFoundException if adMode was not in the list used at construction.
         if (time - lastRefreshTime[adMode] > refreshIntervalMap[adMode])
         {
             LoadSpecificAd(gameObject, adMode, adidMap[adMode]);
@@ -179,6 +178,10 @@ public class AdCommonManager
             {
                 lastRefreshTime.Add(adMode, time);
             }
+        }
+        else
+        {
+            LoadNextAd(gameObject);
         }
     }
 

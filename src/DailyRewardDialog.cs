@@ -106,8 +106,8 @@ public class DailyRewardDialog : Dialog
 
     public void addAction()
     {
-        // Each of these handlers removes itself after it fires, so call addAction again before
-        // every new ad load.
+        // Each of these handlers removes itself after it fires, and the ad's close removes them
+        // all, so call addAction again before every new ad load.
         AdController.instance.onRewardAdLoaded += OnRewardAdLoaded;
         AdController.instance.onRewrdAdError += OnRewardAdLoadError;
         AdController.instance.onRewardAdClose += OnRewardAdClosed;
@@ -142,6 +142,7 @@ public class DailyRewardDialog : Dialog
     public void SowRewardAd()
     {
         AdController.instance.ShowRewardVideoAd();
+        AdController.instance.onRewardAdCompleted -= OnRewardAdCompleted;
         AdController.instance.onRewardAdCompleted += OnRewardAdCompleted;
     }
 
@@ -170,6 +171,19 @@ public class DailyRewardDialog : Dialog
         }
 
         AdController.instance.onRewardAdClose -= OnRewardAdClosed;
+        // The ad is used: a later load neither offers it again nor pays this dialog.
+        AdController.instance.onRewardAdLoaded -= OnRewardAdLoaded;
+        AdController.instance.onRewrdAdError -= OnRewardAdLoadError;
+        AdController.instance.onRewardAdCompleted -= OnRewardAdCompleted;
+    }
+
+    // The ad controller outlives the dialog.
+    void OnDestroy()
+    {
+        AdController.instance.onRewardAdLoaded -= OnRewardAdLoaded;
+        AdController.instance.onRewrdAdError -= OnRewardAdLoadError;
+        AdController.instance.onRewardAdClose -= OnRewardAdClosed;
+        AdController.instance.onRewardAdCompleted -= OnRewardAdCompleted;
     }
 
     /// <summary>

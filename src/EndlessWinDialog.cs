@@ -375,7 +375,7 @@ public class EndlessWinDialog : Dialog
 
         });
 
-        if (!AdController.instance.IsCanLoadeRewardVideoAd())
+        if (AdController.instance.IsCanLoadeRewardVideoAd())
         {
             AdController.instance.LoadRewardVideoAd();
         }

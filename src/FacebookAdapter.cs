@@ -2,8 +2,8 @@ using UnityEngine;
 using AudienceNetwork;
 
 /// <summary>
-/// Wraps Audience Network banner, interstitial and rewarded video. isLoaded and didClose are shared
-/// by the interstitial and rewarded paths of one instance.
+/// Wraps Audience Network banner, interstitial and rewarded video. isLoaded and didClose belong to
+/// the interstitial, isRewardedLoaded and didRewardedClose to the rewarded video.
 /// </summary>
 public class FacebookAdapter : BaseAdapter
 {
@@ -13,6 +13,8 @@ public class FacebookAdapter : BaseAdapter
 
 	private bool isLoaded;
 	private bool didClose;
+	private bool isRewardedLoaded;
+	private bool didRewardedClose;
     public FacebookAdapter()
 	{
 
@@ -70,7 +72,13 @@ public class FacebookAdapter : BaseAdapter
     public override void LoadInterstitialAd(string placementId, GameObject gameObject)
     {
         base.LoadInterstitialAd(placementId, gameObject);
-        interstitialAd = new InterstitialAd(placementId);
+        // Dispose of an interstitial loaded before.
+        if (interstitialAd != null)
+        {
+            interstitialAd.Dispose();
+        }
+        InterstitialAd ad = new InterstitialAd(placementId);
+        interstitialAd = ad;
 
         // Callbacks are delivered via the registered GameObject.
         interstitialAd.Register(gameObject);
@@ -112,22 +120,23 @@ public class FacebookAdapter : BaseAdapter
         interstitialAd.interstitialAdDidClose = delegate () {
             Debug.Log("Interstitial ad did close.");
             didClose = true;
-            if (interstitialAd != null)
-            {
-                interstitialAd.Dispose();
-            }
+            ad.Dispose();
             if (adListener != null)
             {
                 adListener.OnAdClose();
             }
         };
-        // This fires if the ad activity ends without a close callback. The game gets no OnAdClose
-        // in that case.
+        // This fires if the ad activity ends without a close callback; the game is told of the
+        // close so that it resumes.
         interstitialAd.interstitialAdActivityDestroyed = delegate () {
             if (!didClose)
             {
                 Debug.Log("Interstitial activity destroyed without being closed first.");
                 Debug.Log("Game should resume.");
+                if (adListener != null)
+                {
+                    adListener.OnAdClose();
+                }
             }
         };
 
@@ -139,15 +148,17 @@ public class FacebookAdapter : BaseAdapter
     public override void LoadRewardedVideo(string placementId, GameObject gameObject)
     {
         base.LoadRewardedVideo(placementId, gameObject);
-
-		// Only this instance is registered and loaded. The one built with RewardData below gets no
-		// callbacks.
-		rewardedVideoAd =  new RewardedVideoAd(placementId);
+        // Dispose of a rewarded video loaded before.
+        if (rewardedVideoAd != null)
+        {
+            rewardedVideoAd.Dispose();
+        }
 
         var extraData = new RewardData();
         extraData.UserId = "USER_ID";
         extraData.Currency = "REWARD_ID";
-        var rewardedVideoAdWithData = new RewardedVideoAd(placementId, extraData);
+        RewardedVideoAd ad = new RewardedVideoAd(placementId, extraData);
+        rewardedVideoAd = ad;
 
 
         rewardedVideoAd.Register(gameObject);
@@ -155,8 +166,8 @@ public class FacebookAdapter : BaseAdapter
         // Define the ad callback functions.
         rewardedVideoAd.RewardedVideoAdDidLoad = delegate () {
             Debug.Log("RewardedVideo ad loaded.");
-            isLoaded = true;
-            didClose = false;
+            isRewardedLoaded = true;
+            didRewardedClose = false;
             if (adListener != null)
             {
                 adListener.OnAdLoad();
@@ -203,22 +214,23 @@ public class FacebookAdapter : BaseAdapter
 
         rewardedVideoAd.RewardedVideoAdDidClose = delegate () {
             Debug.Log("Rewarded video ad did close.");
-            didClose = true;
-            if (rewardedVideoAd != null)
-            {
-                rewardedVideoAd.Dispose();
-            }
+            didRewardedClose = true;
+            ad.Dispose();
             if (adListener != null)
             {
                 adListener.OnAdClose();
             }
         };
         rewardedVideoAd.rewardedVideoAdActivityDestroyed = delegate () {
-            if (!didClose)
+            if (!didRewardedClose)
             {
                 Debug.Log("Rewarded video activity destroyed without being closed first.");
-                // No reward notification is sent in this case.
+                // No reward notification is sent in this case, only the close.
                 Debug.Log("Game should resume. User should not get a reward.");
+                if (adListener != null)
+                {
+                    adListener.OnAdClose();
+                }
             }
         };
 
@@ -243,10 +255,10 @@ public class FacebookAdapter : BaseAdapter
         base.ShowRewardedVideo();
 
         // The flag is cleared before any result is known. A failed show still needs a fresh load.
-        if (isLoaded && rewardedVideoAd != null)
+        if (isRewardedLoaded && rewardedVideoAd != null)
         {
             rewardedVideoAd.Show();
-            isLoaded = false;
+            isRewardedLoaded = false;
         }
         else
         {

@@ -9,8 +9,7 @@ public class RewardAdRegion : MonoBehaviour
     public static bool isFristClick;
     public bool isAllowReward;
     /// <summary>
-    /// Runs every frame from Update. The coin icon shows only while a rewarded video is loaded, and
-    /// isAllowReward is cleared every frame too.
+    /// Runs every frame from Update. The coin icon shows only while a rewarded video is loaded.
     /// </summary>
     public void setAd() {
         if (AdController.instance.IsLoadeRewardVideoAdSuccess())
@@ -23,7 +22,6 @@ public class RewardAdRegion : MonoBehaviour
             startCoin.gameObject.SetActive(false);
             Prefs.isShowFreeReward=true;
         }
-        isAllowReward = false;
     }
     /// <summary>
     /// The first click shows an explanation dialog instead of an ad. Later clicks play the ad and
@@ -38,8 +36,8 @@ public class RewardAdRegion : MonoBehaviour
             AdController.instance.setFreeCallBack(null);
         }
         else {
-            // isAllowReward is cleared by the next Update, so adReward credits only if the ad
-            // callback arrives while it is still set.
+            // adReward credits once while isAllowReward is set, however many frames the video
+            // lasts.
             isAllowReward = true;
             AdController.instance.ShowRewardVideoAd();
             AdController.instance.setFreeCallBack(new CallBack());

@@ -277,7 +277,7 @@ public class WinDialog : Dialog
         {
             this.Close();
         });
-        if (!AdController.instance.IsCanLoadeRewardVideoAd())
+        if (AdController.instance.IsCanLoadeRewardVideoAd())
         {
             AdController.instance.LoadRewardVideoAd();
         }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using CommonSdk;
 using CommonSdk.API;
@@ -13,7 +14,7 @@ public class AdWaterfallTests : GameTest
     class Recorder : AdListener
     {
         readonly List<string> list;
-        public int loads, noshows;
+        public int loads, noshows, shows, closes;
 
         public Recorder(string list)
         {
@@ -23,6 +24,8 @@ public class AdWaterfallTests : GameTest
         public override List<string> GetDefaultPriorityAd() { return new List<string>(list); }
         public override void OnAdLoad() { base.OnAdLoad(); loads++; }
         public override void OnNoshow() { base.OnNoshow(); noshows++; }
+        public override void OnAdShow() { base.OnAdShow(); shows++; }
+        public override void OnAdClose() { base.OnAdClose(); closes++; }
     }
 
     static void Frames(int n)
@@ -62,7 +65,7 @@ public class AdWaterfallTests : GameTest
     }
 
     [Fact]
-    public void BannerReloadWithinItsIntervalIsSkippedSilently()
+    public void BannerReloadWithinItsIntervalIsSkippedToTheEndOfTheList()
     {
         var listener = new Recorder("admob_banner1");
         var manager = new AdCommonManager("GAME_BOTTOM", listener);
@@ -72,7 +75,27 @@ public class AdWaterfallTests : GameTest
         manager.LoadAd(null);
         Frames(2);
         Assert.Equal(1, listener.loads);
-        Assert.Equal(0, listener.noshows);
+        Assert.Equal(1, listener.noshows);
+        Assert.False(listener.IsLoading());
+    }
+
+    [Fact]
+    public void FacebookAdsKeepTheirOwnLoadAndALostVideoActivityStillCloses()
+    {
+        var listener = new Recorder("none");
+        var adapter = new FacebookAdapter();
+        adapter.SetAdListener(listener);
+        adapter.LoadInterstitialAd("inter", null);
+        Frames(1);
+        adapter.LoadRewardedVideo("video", null);
+        adapter.ShowRewardedVideo();
+        adapter.ShowInterstitial();
+        Frames(1);
+        Assert.Equal(1, listener.shows);
+        adapter.ShowRewardedVideo();
+        var video = (AudienceNetwork.RewardedVideoAd)typeof(FacebookAdapter).GetField("rewardedVideoAd", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(adapter);
+        video.rewardedVideoAdActivityDestroyed();
+        Assert.Equal(2, listener.closes);
     }
 
     [Fact]

@@ -41,15 +41,23 @@ public class HomeJobTests : GameTest
         Boot();
         Assert.Contains("Dialogs: DailyReward", Look());
         Click("Box 2");
+        int box = int.Parse(Look().Split("CoinCount: +")[1].Split('\n')[0]);
+        Assert.InRange(box, 40, 69);
+        Click("Get 2X", 0);
         Click("Get 2X");
+        Assert.DoesNotContain("Get 2X", Look());
         Click("Claim", 3);
-        int gained = CurrencyController.GetBalance() - 100;
-        Assert.InRange(gained, 80, 138);
-        Assert.Equal(0, gained % 2);
-        Assert.Contains("Balance: " + (100 + gained), Look());
+        Assert.Equal(100 + 2 * box, CurrencyController.GetBalance());
+        Assert.Contains("Balance: " + (100 + 2 * box), Look());
         Assert.DoesNotContain("Dialogs:", Look());
         Boot();
         Assert.DoesNotContain("Dialogs:", Look());
+        // Claimed without the ad, the dialog leaves nothing on the ad controller that outlives it.
+        CPlayerPrefs.SetString("daily_reward_day", "");
+        Boot();
+        Click("Box 1");
+        Click("Claim", 3);
+        Assert.Null(AdController.instance.onRewrdAdError);
     }
 
     [Fact]

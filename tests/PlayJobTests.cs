@@ -129,6 +129,22 @@ public class PlayJobTests : GameTest
     }
 
     [Fact]
+    public void SoloWinWithoutAReadyAdLoadsOneOnLeaving()
+    {
+        Host.Boot();
+        Application.internetReachability = NetworkReachability.NotReachable;
+        Host.Run(1);
+        Play("Normal", "Beginner");
+        FindAll(MainController.instance.gameLevel);
+        Host.Run(5);
+        Assert.Contains("Dialogs: Win(Clone)", Look());
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        Click("Back", 4);
+        Assert.Contains("Scene: Category", Look());
+        Assert.True(AdController.instance.IsLoadeRewardVideoAdSuccess());
+    }
+
+    [Fact]
     public void Job09_PauseStopsTheClockResumesAndQuitsToCategories()
     {
         Boot();

@@ -49,6 +49,7 @@ namespace CommonSdk
 						Debug.Log ("prioritys :" + pri);
 						priorityList.Add (pri);
 					}
+					prioritys.Dispose();
 					Debug.Log ("getPriorityList data : " + priorityList);
 				}
 			}
