@@ -74,7 +74,7 @@ public class CategoryContorller : BaseController
 		{
 			BinaryFormatter bf = new BinaryFormatter();
 			bf.Binder = new CategoryBinder();
-			FileStream file = File.Open(Application.persistentDataPath + "/catagory.dat", FileMode.Open);
+			using FileStream file = File.Open(Application.persistentDataPath + "/catagory.dat", FileMode.Open);
 			// 'as' yields null for any other root type, so Start treats it like a missing file.
 			List<CategoryData> saveableList = bf.Deserialize(file) as List<CategoryData> ;
 			file.Close();
@@ -117,7 +117,7 @@ public class CategoryContorller : BaseController
 		{
 			BinaryFormatter bf = new BinaryFormatter();
 			bf.Binder = new CategoryBinder();
-			FileStream file = File.Open(Application.persistentDataPath + "/catagory.dat", FileMode.Open);
+			using FileStream file = File.Open(Application.persistentDataPath + "/catagory.dat", FileMode.Open);
 			List<CategoryData> saveableList = bf.Deserialize(file) as List<CategoryData> ;
 
 			file.Close();

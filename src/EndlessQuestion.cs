@@ -40,6 +40,7 @@ public class EndlessQuestion : MonoBehaviour
         // map.Length characters long.
         textChar = new Text[gameLevel.map.Length, gameLevel.map.Length];
         this.gameLevel = gameLevel;
+        answerPostions.Clear();
         string[] maps = gameLevel.map;
         AddText(maps);
     }

@@ -488,6 +488,7 @@ public class EndlessQuestionBg : MonoBehaviour
             {
                 if (QuestionBg.GetChild(i).gameObject.name.Equals("Line(Clone)"))
                 {
+                    Destroy(QuestionBg.GetChild(i).GetComponent<LineRenderer>().material);
                     Destroy(QuestionBg.GetChild(i).gameObject);
                 }
             }

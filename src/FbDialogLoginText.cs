@@ -32,7 +32,7 @@ public class FbDialogLoginText : MonoBehaviour {
 
     private void onClickBtn()
     {
-        Application.OpenURL("https:www.baidu.com");
+        Application.OpenURL("https://www.baidu.com");
     }
 	private void onClickBtn1()
 	{

@@ -67,8 +67,9 @@ public class FightHomeController : BaseController
         if (PlayerUtil.IsLogined() == false)
         {
             DialogController.instance.ShowDialog(DialogType.FBLogin, DialogShow.REPLACE_CURRENT);
-            // Unsubscribed in OnFacebookLoginComplete; each click while logged out adds one more
-            // handler until that runs.
+            // Unsubscribed in OnFacebookLoginComplete or when this screen goes; a click while
+            // logged out keeps one handler.
+            FacebookController.instance.onFacebookLoginComplete -= OnFacebookLoginComplete;
             FacebookController.instance.onFacebookLoginComplete += OnFacebookLoginComplete;
         }
         else
@@ -152,5 +153,10 @@ public class FightHomeController : BaseController
     public void PlayWithFriend()
     {
         Toast.instance.ShowShopMessage("Coming soon", 0f, 1.5f);
+    }
+
+    void OnDestroy()
+    {
+        FacebookController.instance.onFacebookLoginComplete -= OnFacebookLoginComplete;
     }
 }

@@ -44,7 +44,7 @@ public class FirstSceneController : MonoBehaviour {
         DialogController.instance.ShowDialog(DialogType.Settings, DialogShow.REPLACE_CURRENT);
     }
     public void CloseDialogSetting() {
-        DialogController.instance.ShowDialog(DialogType.Settings, DialogShow.REPLACE_CURRENT);
+        DialogController.instance.CloseDialog(DialogType.Settings);
     }
 
     public void Start() {

@@ -9,6 +9,7 @@ public class HomeImageControl : MonoBehaviour
 
     private void Start()
     {
+        anim = GetComponent<Animator>();
     }
 
     public void showAnim()
@@ -30,7 +31,6 @@ public class HomeImageControl : MonoBehaviour
 
     public void hideAnim()
     {
-        // anim is never assigned in this class, so this needs it set before the call.
         anim.SetBool("Scaleable", false);
     }
 }

@@ -37,7 +37,7 @@ public class MatchQuestionbg : MonoBehaviour
         // One extra line beyond the answer count: lines[answerNumbers] is the live drag line, and
         // each found answer leaves its line in place and moves the index on.
         lines = new GameObject[gameLevel.Answers.Count + 1];
-        for (int i = 0; i < gameLevel.Answers.Count; ++i)
+        for (int i = 0; i < lines.Length; ++i)
         {
             lines[i] = GameObject.Instantiate(line);
             lines[i].transform.SetParent(gameObject.transform, false);

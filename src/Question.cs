@@ -38,6 +38,7 @@ public class Question : MonoBehaviour
         // that same length.
         textChar = new Text[gameLevel.map.Length, gameLevel.map.Length];
         this.gameLevel = gameLevel;
+        answerPostions.Clear();
 
         string[] chars = gameLevel.map;
 
@@ -225,8 +226,8 @@ public class Question : MonoBehaviour
 	}
 
     /// <summary>
-    /// Found cells are added to answerPostions and never removed, so a finished word stays
-    /// highlighted after resets.
+    /// Found cells are added to answerPostions and kept until the next Load, so a finished word
+    /// stays highlighted after resets.
     /// </summary>
     internal void AnswerSucess()
     {

@@ -464,11 +464,9 @@ public class Questionbg : MonoBehaviour
             {
                 if (IsMatch(item))
                 {
-                    // This runs even when the word was already found, so those cells are added to
-                    // the found list again.
-                    Question.instance.AnswerSucess();
                     if (!Answer.instance.IsAnswered(index))
                     {
+                        Question.instance.AnswerSucess();
                         Answer.instance.AnswerTheQuestion(index);
                         pointerDown = false;
                         AnimText.instance.DoAnimtion();

@@ -109,6 +109,12 @@ public class WaitingController : BaseController
         JSONNode json = JSON.Parse(result);
         // The ticket id is kept so that the timeout branch and OnDestroy can stop this ticket.
         this.ticketId = (string)json["data"]["MatchmakingTicket"]["TicketId"];
+        // A ticket that comes after the screen was left is stopped at once.
+        if (this == null)
+        {
+            NetWorkHallManager.Instance.StopMatchmaking(this.ticketId);
+            return;
+        }
         // OnDestroy clears this flag, so a poll reply that arrives after the scene is gone does
         // not send another poll.
         checkMarch = true;

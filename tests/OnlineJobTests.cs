@@ -219,7 +219,18 @@ public class OnlineJobTests : GameTest, IDisposable
     [Fact]
     public void Job12_QuickMatchPairsBothPlayersOnOneLevel()
     {
-        var rival = Matched();
+        Boot();
+        Click("Online");
+        // A search left before its ticket comes stops that ticket.
+        Click("Quick Match", 0);
+        EngineHost.Step(0.1f);
+        var w = Search();
+        EngineHost.KeyDown(KeyCode.Escape);
+        EngineHost.Step(0.1f);
+        var ticket = SearchField("ticketId");
+        Until(() => ticket.GetValue(w) != null);
+        Until(() => (string)Check((string)ticket.GetValue(w))["Status"] == "FAILED");
+        var rival = Matched(false);
         var look = Look();
         Assert.Contains("Rival/Name: Ann", look);
         Assert.Null(ClientManager.Instance.aiPlayer);
