@@ -170,15 +170,17 @@ public class DailyRewardDialog : Dialog
             LoadingAd.SetActive(false);
         }
 
-        AdController.instance.onRewardAdClose -= OnRewardAdClosed;
         // The ad is used: a later load neither offers it again nor pays this dialog.
-        AdController.instance.onRewardAdLoaded -= OnRewardAdLoaded;
-        AdController.instance.onRewrdAdError -= OnRewardAdLoadError;
-        AdController.instance.onRewardAdCompleted -= OnRewardAdCompleted;
+        removeAction();
     }
 
     // The ad controller outlives the dialog.
     void OnDestroy()
+    {
+        removeAction();
+    }
+
+    private void removeAction()
     {
         AdController.instance.onRewardAdLoaded -= OnRewardAdLoaded;
         AdController.instance.onRewrdAdError -= OnRewardAdLoadError;
