@@ -34,8 +34,7 @@ public class AdCommonManager
 
     private List<string> InitPriorityList(string positionId)
     {
-        List<string> list = new List<string>();
-        list = CommonSdkPriorityImpl.GetInstance().GetPriorityList(this.positionId, false);
+        List<string> list = CommonSdkPriorityImpl.GetInstance().GetPriorityList(this.positionId, false);
         return FilterList(list);
     }
 
@@ -161,7 +160,7 @@ public class AdCommonManager
         // Milliseconds since 1970 from local time: one tick is 100 ns, so dividing by 10000 gives
         // ms. For example, 1,500,000,000,000 ms is a 13-digit value. Refresh intervals are
         // compared in the same unit.
-        long time = (ticks - startTime.Ticks) / 10000; //除10000调整为13位
+        long time = (ticks - startTime.Ticks) / TimeSpan.TicksPerMillisecond; //除10000调整为13位
         // A type loaded less than its interval ago is skipped for the next one. Throws
         // KeyNotFoundException if adMode was not in the list used at construction.
         if (time - lastRefreshTime[adMode] > refreshIntervalMap[adMode])
@@ -323,7 +322,7 @@ public class AdCommonManager
         }
     }
 
-    public void Destory()
+    public void Destroy()
     {
         if (adapter != null)
         {

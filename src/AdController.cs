@@ -12,8 +12,8 @@ public class AdController : MonoBehaviour
     /// AdController is assumed. Each Awake overwrites it, so the last one created wins.
     /// </summary>
     public static AdController instance;
-    AdCommonManager adInterManger;
-    AdCommonManager adRewardManger;
+    AdCommonManager adInterManager;
+    AdCommonManager adRewardManager;
     private bool isReward;
     public static DateTime lastShowAdTime;
     private void Awake()
@@ -38,19 +38,19 @@ public class AdController : MonoBehaviour
         {
             base.OnAdClose();
 
-            if (instance.onIntersitialAdClose != null)
+            if (instance.onInterstitialAdClose != null)
             {
-                instance.onIntersitialAdClose();
+                instance.onInterstitialAdClose();
             }
 
             // Same teardown as the reward ad: a shown interstitial is discarded and a new one is
             // requested at once.
-            if (instance.adInterManger != null)
+            if (instance.adInterManager != null)
             {
-                instance.adInterManger.Destory();
-                instance.adInterManger = null;
+                instance.adInterManager.Destroy();
+                instance.adInterManager = null;
             }
-            instance.LoadIntersitialAd();
+            instance.LoadInterstitialAd();
         }
 
         public override void OnAdLoad()
@@ -61,8 +61,8 @@ public class AdController : MonoBehaviour
         public override void OnAdShow()
         {
             // The stored first-show time is rewritten only while it is later than now.
-            if (CUtils.GetFristShowInterstitialAdTime() > DateTime.Now)
-                CUtils.SetFristShowInterstitialAdTime();
+            if (CUtils.GetFirstShowInterstitialAdTime() > DateTime.Now)
+                CUtils.SetFirstShowInterstitialAdTime();
             base.OnAdShow();
         }
     }
@@ -88,10 +88,10 @@ public class AdController : MonoBehaviour
             }
             // Destroying and nulling the manager before reloading makes LoadRewardVideoAd build a
             // new manager with a new listener instead of reusing the shown one.
-            if (instance.adRewardManger != null)
+            if (instance.adRewardManager != null)
             {
-                instance.adRewardManger.Destory();
-                instance.adRewardManger = null;
+                instance.adRewardManager.Destroy();
+                instance.adRewardManager = null;
             }
             instance.LoadRewardVideoAd();
 
@@ -134,8 +134,8 @@ public class AdController : MonoBehaviour
             base.OnNoshow();
 
             //提示视频加载失败提示
-            if(instance.onRewrdAdError != null)
-                instance.onRewrdAdError();
+            if(instance.onRewardAdError != null)
+                instance.onRewardAdError();
         }
 
         public override void OnAdShow()
@@ -171,7 +171,7 @@ public class AdController : MonoBehaviour
 
     public void initAD()
     {
-        LoadIntersitialAd();
+        LoadInterstitialAd();
         LoadRewardVideoAd();
     }
 
@@ -179,33 +179,33 @@ public class AdController : MonoBehaviour
     {
         // True only when no request is pending or finished, so callers never start a second load
         // on top of one in progress.
-        return adInterManger == null || (!adInterManger.IsLoadSuccess() && !adInterManger.IsLoading());
+        return adInterManager == null || (!adInterManager.IsLoadSuccess() && !adInterManager.IsLoading());
     }
 
     /// <summary>
     /// 加载插页广告
     /// </summary>
-    public void LoadIntersitialAd()
+    public void LoadInterstitialAd()
     {
-        if (adInterManger == null)
+        if (adInterManager == null)
         {
-            adInterManger = new AdCommonManager(PositionId.LEVEL_PASS.ToString(), new AdListenerInter());
+            adInterManager = new AdCommonManager(PositionId.LEVEL_PASS.ToString(), new AdListenerInter());
         }
         // This skips only an already loaded ad. A load in progress is not checked here.
-        if (!adInterManger.IsLoadSuccess())
+        if (!adInterManager.IsLoadSuccess())
         {
-            adInterManger.LoadAd(gameObject);
+            adInterManager.LoadAd(gameObject);
         }
     }
-    public Action onIntersitialAdClose;
+    public Action onInterstitialAdClose;
     /// <summary>
     /// 展示插页广告
     /// </summary>
-    public bool ShowIntersitialAd()
+    public bool ShowInterstitialAd()
     {
-        if (adInterManger != null && adInterManger.IsLoadSuccess())
+        if (adInterManager != null && adInterManager.IsLoadSuccess())
         {
-            adInterManger.Show(1);
+            adInterManager.Show(1);
             // Updated only when an interstitial is actually shown, not when loading.
             lastShowAdTime = DateTime.Now;
             return true;
@@ -214,7 +214,7 @@ public class AdController : MonoBehaviour
         // that nothing was displayed.
         if (instance.isCanloadInterstitial())
         {
-            instance.LoadIntersitialAd();
+            instance.LoadInterstitialAd();
         }
         return false;
     }
@@ -224,37 +224,37 @@ public class AdController : MonoBehaviour
     /// </summary>
     public void LoadRewardVideoAd()
     {
-        if (adRewardManger == null)
+        if (adRewardManager == null)
         {
-            adRewardManger = new AdCommonManager(PositionId.GAME.ToString(), new AdListenerReward());
+            adRewardManager = new AdCommonManager(PositionId.GAME.ToString(), new AdListenerReward());
         }
 
-        if (!adRewardManger.IsLoadSuccess())
+        if (!adRewardManager.IsLoadSuccess())
         {
-            adRewardManger.LoadAd(gameObject);
+            adRewardManager.LoadAd(gameObject);
         }
     }
 
     /// <summary>
     /// 是否可以加载视频广告
     /// </summary>
-    public bool IsCanLoadeRewardVideoAd()
+    public bool IsCanLoadRewardVideoAd()
     {
-        return !(adRewardManger != null && (adRewardManger.IsLoadSuccess() || adRewardManger.IsLoading()));
+        return !(adRewardManager != null && (adRewardManager.IsLoadSuccess() || adRewardManager.IsLoading()));
     }
 
     /// <summary>
     /// 是否加载视频广告完成
     /// </summary>
-    public bool IsLoadeRewardVideoAdSuccess()
+    public bool IsLoadRewardVideoAdSuccess()
     {
-        return adRewardManger != null && adRewardManger.IsLoadSuccess();
+        return adRewardManager != null && adRewardManager.IsLoadSuccess();
     }
 
     public Action<bool> onRewardAdClose;
 
     public Action onRewardAdLoaded;
-    public Action onRewrdAdError;
+    public Action onRewardAdError;
     public Action onRewardAdCompleted;
 
     /// <summary>
@@ -271,10 +271,10 @@ public class AdController : MonoBehaviour
     public void ShowRewardVideoAd()
     {
         // This does nothing if the ad is not loaded, so callers should check
-        // IsLoadeRewardVideoAdSuccess first.
-        if (adRewardManger != null && adRewardManger.IsLoadSuccess())
+        // IsLoadRewardVideoAdSuccess first.
+        if (adRewardManager != null && adRewardManager.IsLoadSuccess())
         {
-            adRewardManger.Show(2);
+            adRewardManager.Show(2);
         }
     }
 

@@ -32,7 +32,7 @@ public class AdRewardExplainDialog : Dialog
             StatisticAnalysis.WatchAdDialogClick("Shop Dialog");
         }
 
-        if (RewardAdRegion.isFristClick)
+        if (RewardAdRegion.isFirstClick)
         {
             CUtils.SetFirstClickRewardAdRegion(false);
         }
@@ -45,10 +45,10 @@ public class AdRewardExplainDialog : Dialog
     {
         AdController.instance.onRewardAdCompleted -= OnRewardAdReward;
         // The int overload excludes the upper bound, so the reward is 40 to 69 coins.
-        int conuntCoin = Random.Range(40, 70);
+        int coinCount = Random.Range(40, 70);
         //显示奖励金币得到的界面
         DialogController.instance.ShowDialog(DialogType.RewardAd, DialogShow.REPLACE_CURRENT);
-        AdRewardDialog.instance.SetCoinCount(conuntCoin);
+        AdRewardDialog.instance.SetCoinCount(coinCount);
         RewardAdRegion.instance.startCoin.SetActive(false);
     }
     /// <summary>
@@ -60,13 +60,13 @@ public class AdRewardExplainDialog : Dialog
         // Removing a delegate that is not subscribed does nothing, so unsubscribing here and again
         // in OnDestroy is harmless.
         AdController.instance.onRewardAdCompleted -= OnRewardAdReward;
-        RewardAdRegion.isFristClick = false;
+        RewardAdRegion.isFirstClick = false;
 
     }
 
     void OnDestroy()
     {
         AdController.instance.onRewardAdCompleted -= OnRewardAdReward;
-        RewardAdRegion.isFristClick = false;
+        RewardAdRegion.isFirstClick = false;
     }
 }

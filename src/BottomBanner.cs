@@ -5,7 +5,7 @@ using UnityEngine;
 
 /// <summary>
 /// Bottom banner ad. doDestory records whether the banner should be gone, so an ad that finishes
-/// loading after DestoryBanner is torn down again.
+/// loading after DestroyBanner is torn down again.
 /// </summary>
 public class BottomBanner : MonoBehaviour {
     public static BottomBanner instance;
@@ -18,21 +18,21 @@ public class BottomBanner : MonoBehaviour {
         instance = this;
 	}
     void Start() {
-        // The manager exists only after Start; ShowBanner and DestoryBanner do nothing before
+        // The manager exists only after Start; ShowBanner and DestroyBanner do nothing before
         // then.
         adCommonManager = new AdCommonManager(CommonSdk.PositionId.GAME_BOTTOM.ToString(), new AdListenerBanner());
     }
     void OnDestroy()
     {
-        DestoryBanner();
+        DestroyBanner();
     }
-    internal void DestoryBanner()
+    internal void DestroyBanner()
     {
         if (adCommonManager != null)
         {
-            // The flag is set before Destory so that a later OnAdLoad sees it.
+            // The flag is set before Destroy so that a later OnAdLoad sees it.
             doDestory = true;
-            adCommonManager.Destory();
+            adCommonManager.Destroy();
         }
     }
     internal void ShowBanner()
@@ -71,7 +71,7 @@ public class BottomBanner : MonoBehaviour {
             // instance is the most recently awakened banner.
             if (instance.doDestory)
             {
-                instance.DestoryBanner();
+                instance.DestroyBanner();
             }
         }
 

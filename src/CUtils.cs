@@ -234,13 +234,13 @@ public static class CUtils
     }
 
     // Unset is later than any now.
-    public static DateTime GetFristShowInterstitialAdTime()
+    public static DateTime GetFirstShowInterstitialAdTime()
     {
         long ticks;
         return long.TryParse(CPlayerPrefs.GetString("first_inter_ad_time", ""), out ticks) ? new DateTime(ticks) : DateTime.MaxValue;
     }
 
-    public static void SetFristShowInterstitialAdTime()
+    public static void SetFirstShowInterstitialAdTime()
     {
         CPlayerPrefs.SetString("first_inter_ad_time", DateTime.Now.Ticks.ToString());
     }

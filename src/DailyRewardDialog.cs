@@ -109,7 +109,7 @@ public class DailyRewardDialog : Dialog
         // Each of these handlers removes itself after it fires, and the ad's close removes them
         // all, so call addAction again before every new ad load.
         AdController.instance.onRewardAdLoaded += OnRewardAdLoaded;
-        AdController.instance.onRewrdAdError += OnRewardAdLoadError;
+        AdController.instance.onRewardAdError += OnRewardAdLoadError;
         AdController.instance.onRewardAdClose += OnRewardAdClosed;
 
     }
@@ -132,7 +132,7 @@ public class DailyRewardDialog : Dialog
         WatchAd.SetActive(false);
         UnvaliableAd.SetActive(true);
         LoadingAd.SetActive(false);
-        AdController.instance.onRewrdAdError -= OnRewardAdLoadError;
+        AdController.instance.onRewardAdError -= OnRewardAdLoadError;
 
     }
 
@@ -183,7 +183,7 @@ public class DailyRewardDialog : Dialog
     private void removeAction()
     {
         AdController.instance.onRewardAdLoaded -= OnRewardAdLoaded;
-        AdController.instance.onRewrdAdError -= OnRewardAdLoadError;
+        AdController.instance.onRewardAdError -= OnRewardAdLoadError;
         AdController.instance.onRewardAdClose -= OnRewardAdClosed;
         AdController.instance.onRewardAdCompleted -= OnRewardAdCompleted;
     }

@@ -31,7 +31,7 @@ public class DailyRewardEvent : MonoBehaviour {
         DailyRewardDialog.instance.UnvaliableAd.SetActive(false);
         DailyRewardDialog.instance.LoadingAd.SetActive(true);
         GameObject.FindGameObjectWithTag("DailyRewardCountText2").GetComponent<UnityEngine.UI.Text>().text = "Get " + DailyRewardDialog.instance.random + "X";
-        if (AdController.instance.IsLoadeRewardVideoAdSuccess())
+        if (AdController.instance.IsLoadRewardVideoAdSuccess())
         {
             DailyRewardDialog.instance.WatchAd.SetActive(true);
             GameObject.FindGameObjectWithTag("DailyRewardCountText").GetComponent<UnityEngine.UI.Text>().text = "Get " + DailyRewardDialog.instance.random + "X";

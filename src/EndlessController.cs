@@ -17,7 +17,7 @@ public class EndlessController : BaseController {
     public DateTime lastPlayTime;
     public float timeUptimeValue;
     float totalTime;
-    float waringTimeValue;
+    float warningTimeValue;
     bool checkTimer;
 
     [HideInInspector]
@@ -44,7 +44,7 @@ public class EndlessController : BaseController {
         // The starting value is kept as the full-bar reference, so the bar's scale doesn't change
         // when time is added.
         totalTime = ServerConfigManager.GetInstance().getTimeUpValue();
-        waringTimeValue = ServerConfigManager.GetInstance().getWaringTimeValue();
+        warningTimeValue = ServerConfigManager.GetInstance().getWarningTimeValue();
 
         Transform countDown = this.header.GetComponent<RectTransform>().Find("CountDown");
         Transform panel = this.header.GetComponent<RectTransform>().Find("Panel");
@@ -119,7 +119,7 @@ public class EndlessController : BaseController {
         progressBar.fillAmount = timeUptimeValue / totalTime;
         txtTimer.text = TimeUtil.FormatTimeToMMSS(timeUptimeValue);
         if (timeUptimeValue >= 0) {
-            if (timeUptimeValue <= waringTimeValue) {
+            if (timeUptimeValue <= warningTimeValue) {
                 clockImg.sprite = CUtils.GetSprite("Main/ico-time-red");
                 txtTimer.color = new Color(252f / 255, 56f / 255, 80f / 255);
                 progressBar.color = new Color(252f / 255, 56f / 255, 80f / 255);
@@ -143,7 +143,7 @@ public class EndlessController : BaseController {
         }
         timeUptimeValue -= Time.deltaTime;
         if (timeUptimeValue >= 0) {
-            if (timeUptimeValue <= waringTimeValue) {
+            if (timeUptimeValue <= warningTimeValue) {
                 clockImg.sprite = CUtils.GetSprite("Main/ico-time-red");
                 txtTimer.color = new Color(252f / 255, 56f / 255, 80f / 255);
                 progressBar.color = new Color(252f / 255, 56f / 255, 80f / 255);
@@ -169,11 +169,11 @@ public class EndlessController : BaseController {
             timeUptimeValue = 0;
             // The extension is offered at most once per run, and only if a rewarded video has
             // loaded; otherwise the results are shown straight away.
-            if (firstShowTimeUp && AdController.instance.IsLoadeRewardVideoAdSuccess()) {
+            if (firstShowTimeUp && AdController.instance.IsLoadRewardVideoAdSuccess()) {
                 firstShowTimeUp = false;
                 DialogController.instance.ShowDialog(DialogType.TimeUp, DialogShow.REPLACE_CURRENT);
             } else {
-                BottomBanner.instance.DestoryBanner();
+                BottomBanner.instance.DestroyBanner();
                 DialogController.instance.ShowDialog(DialogType.EndlessWin, DialogShow.REPLACE_CURRENT);
             }
         }

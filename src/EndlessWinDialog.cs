@@ -109,7 +109,7 @@ public class EndlessWinDialog : Dialog
 	public void aniEnd()
 	{
         //有视频时
-        if (AdController.instance.IsLoadeRewardVideoAdSuccess()&&EndlessQuestionBg.instance.totalAnswerNumbers!=0)
+        if (AdController.instance.IsLoadRewardVideoAdSuccess()&&EndlessQuestionBg.instance.totalAnswerNumbers!=0)
         {
 
             StatisticAnalysis.OnWinShow("Has reward ad");
@@ -126,7 +126,7 @@ public class EndlessWinDialog : Dialog
             buttonPlayAgin.GetComponent<Button>().enabled = true;
             ButtonBack.GetComponent<Button>().enabled = true;
 
-            if (AdController.instance.IsCanLoadeRewardVideoAd())
+            if (AdController.instance.IsCanLoadRewardVideoAd())
             {
                 AdController.instance.LoadRewardVideoAd();
             }
@@ -140,7 +140,7 @@ public class EndlessWinDialog : Dialog
         buttonPlayAgin.GetComponent<Button>().enabled = true;
         ButtonBack.GetComponent<Button>().enabled = true;
 
-        if (AdController.instance.IsLoadeRewardVideoAdSuccess()) {
+        if (AdController.instance.IsLoadRewardVideoAdSuccess()) {
             //使用视频的时候倍数随机一下
             if (EndlessQuestionBg.instance.totalAnswerNumbers < 50)
             {
@@ -180,12 +180,12 @@ public class EndlessWinDialog : Dialog
         else
         {
             //每隔多久才会主动弹出广告
-            if ((DateTime.Now - AdController.lastShowAdTime).TotalSeconds >= ServerConfigManager.GetInstance().getShowInterAdInterva())
+            if ((DateTime.Now - AdController.lastShowAdTime).TotalSeconds >= ServerConfigManager.GetInstance().getShowInterAdInterval())
             {
-                if (AdController.instance.ShowIntersitialAd())
+                if (AdController.instance.ShowInterstitialAd())
                 {
                     turnTag = 0;
-                    AdController.instance.onIntersitialAdClose += OnIntersitialAdClose;
+                    AdController.instance.onInterstitialAdClose += OnInterstitialAdClose;
 
                     AdController.lastShowAdTime = DateTime.Now;
                 }
@@ -195,7 +195,7 @@ public class EndlessWinDialog : Dialog
 
                     if (AdController.instance.isCanloadInterstitial())
                     {
-                        AdController.instance.LoadIntersitialAd();
+                        AdController.instance.LoadInterstitialAd();
                     }
                 }
             }
@@ -219,12 +219,12 @@ public class EndlessWinDialog : Dialog
         else
         {
 
-            if ((DateTime.Now - AdController.lastShowAdTime).TotalSeconds >= ServerConfigManager.GetInstance().getShowInterAdInterva())
+            if ((DateTime.Now - AdController.lastShowAdTime).TotalSeconds >= ServerConfigManager.GetInstance().getShowInterAdInterval())
             {
-                if (AdController.instance.ShowIntersitialAd())
+                if (AdController.instance.ShowInterstitialAd())
                 {
                     turnTag = 1;
-                    AdController.instance.onIntersitialAdClose += OnIntersitialAdClose;
+                    AdController.instance.onInterstitialAdClose += OnInterstitialAdClose;
                     AdController.lastShowAdTime = DateTime.Now;
                 }
                 else
@@ -232,7 +232,7 @@ public class EndlessWinDialog : Dialog
                     closeAfterAd(1);
                     if (AdController.instance.isCanloadInterstitial())
                     {
-                        AdController.instance.LoadIntersitialAd();
+                        AdController.instance.LoadInterstitialAd();
                     }
                 }
             }
@@ -273,10 +273,10 @@ public class EndlessWinDialog : Dialog
 
     }
 
-    void OnIntersitialAdClose()
+    void OnInterstitialAdClose()
     {
         // Unsubscribed first so one interstitial close cannot trigger the scene load twice.
-        AdController.instance.onIntersitialAdClose -= OnIntersitialAdClose;
+        AdController.instance.onInterstitialAdClose -= OnInterstitialAdClose;
         Timer.Schedule(instance, 0.8f, () => {
             instance.Close();
 
@@ -375,7 +375,7 @@ public class EndlessWinDialog : Dialog
 
         });
 
-        if (AdController.instance.IsCanLoadeRewardVideoAd())
+        if (AdController.instance.IsCanLoadRewardVideoAd())
         {
             AdController.instance.LoadRewardVideoAd();
         }
@@ -450,12 +450,12 @@ public class EndlessWinDialog : Dialog
         // After a rewarded video no interstitial follows; the scene changes directly.
         if (!isOpenRewardAd)
         {
-            if ((DateTime.Now - AdController.lastShowAdTime).TotalSeconds >= ServerConfigManager.GetInstance().getShowInterAdInterva())
+            if ((DateTime.Now - AdController.lastShowAdTime).TotalSeconds >= ServerConfigManager.GetInstance().getShowInterAdInterval())
             {
-                if (AdController.instance.ShowIntersitialAd())
+                if (AdController.instance.ShowInterstitialAd())
                 {
                     turnTag = tag;
-                    AdController.instance.onIntersitialAdClose += OnIntersitialAdClose;
+                    AdController.instance.onInterstitialAdClose += OnInterstitialAdClose;
                     AdController.lastShowAdTime = DateTime.Now;
                 }
                 else
@@ -463,7 +463,7 @@ public class EndlessWinDialog : Dialog
                     closeAfterAd(tag);
                     if (AdController.instance.isCanloadInterstitial())
                     {
-                        AdController.instance.LoadIntersitialAd();
+                        AdController.instance.LoadInterstitialAd();
                     }
                 }
             }

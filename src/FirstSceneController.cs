@@ -52,7 +52,7 @@ public class FirstSceneController : MonoBehaviour {
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
         if(AdController.instance.isCanloadInterstitial()) {
             
-            AdController.instance.LoadIntersitialAd();
+            AdController.instance.LoadInterstitialAd();
         }
     }
 } 

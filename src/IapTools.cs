@@ -10,7 +10,7 @@ public class IapTools : MonoBehaviour, IStoreListener
     private IStoreController mStoreController;//控制器
     private IExtensionProvider mExtensionProvider;//扩展器
     private ConfigurationBuilder builder;
-    private string consumeable = "test_id_199"; //商品ID
+    private string consumable = "test_id_199"; //商品ID
     public Button mButton;
     // Use this for initialization
     void Start()
@@ -37,7 +37,7 @@ public class IapTools : MonoBehaviour, IStoreListener
         //配置builder
         builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());//开启
         //在这里面添加商品
-        builder.AddProduct(consumeable, ProductType.Consumable);//第一个参数 咱们以后需要买的商品的ID名 第二个参数是商品类型
+        builder.AddProduct(consumable, ProductType.Consumable);//第一个参数 咱们以后需要买的商品的ID名 第二个参数是商品类型
                                                                 //添加完商品后 把builder配置 传给它 它会知道你有哪些商品 有没有问题 UnityPurchasing会返回构造结果给你
                                                                 //监听这个东西返回的结果  注在初始化时已调用
         UnityPurchasing.Initialize(this, builder);//初始化完成
@@ -74,7 +74,7 @@ public class IapTools : MonoBehaviour, IStoreListener
     public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e)
     {
         //消耗型
-        if (string.Equals(e.purchasedProduct.definition.id, consumeable, System.StringComparison.Ordinal))  
+        if (string.Equals(e.purchasedProduct.definition.id, consumable, System.StringComparison.Ordinal))  
         {
             Debug.Log("price:" + e.purchasedProduct.metadata.localizedPriceString);
             Debug.Log(e.purchasedProduct.metadata.localizedTitle + e.purchasedProduct.metadata.localizedDescription);
@@ -98,7 +98,7 @@ public class IapTools : MonoBehaviour, IStoreListener
         if (IsInitialized())//判断有没初始化 
         {
             //得到这个对象
-            Product product = mStoreController.products.WithID(consumeable);
+            Product product = mStoreController.products.WithID(consumable);
             //判断这个对象有没有 并且是否可用
             if (product != null && product.availableToPurchase)
             {

@@ -475,7 +475,7 @@ public class Questionbg : MonoBehaviour
                         Hint.instance.CancelHintAnswer(new Vector4(startX, startY, endX, endY),new Vector4(endX, endY, startX, startY));
                         if (answerNumbers >= gameLevel.Answers.Count)
                         {
-                            BottomBanner.instance.DestoryBanner();
+                            BottomBanner.instance.DestroyBanner();
                             StatisticAnalysis.GameClear(Hint.instance.HintOneNumber, Hint.instance.HintTwoNumber, MainController.instance.GetPlayTime(), Hint.instance.HintReWard, 0, false);
                             DialogController.instance.ShowDialog(DialogType.Win, DialogShow.REPLACE_CURRENT);
                         }

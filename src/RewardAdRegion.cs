@@ -6,13 +6,13 @@ public class RewardAdRegion : MonoBehaviour
     public GameObject RubyFly;
     public GameObject startCoin;
     [HideInInspector]
-    public static bool isFristClick;
+    public static bool isFirstClick;
     public bool isAllowReward;
     /// <summary>
     /// Runs every frame from Update. The coin icon shows only while a rewarded video is loaded.
     /// </summary>
     public void setAd() {
-        if (AdController.instance.IsLoadeRewardVideoAdSuccess())
+        if (AdController.instance.IsLoadRewardVideoAdSuccess())
         {
             startCoin.gameObject.SetActive(true);
             Prefs.isShowFreeReward = false;
@@ -30,7 +30,7 @@ public class RewardAdRegion : MonoBehaviour
     public void showAD() {
         if (CUtils.IsFirstClickRewardAdRegion())
         {
-            isFristClick = true;
+            isFirstClick = true;
             AdRewardExplainDialog.From = 1;
             DialogController.instance.ShowDialog(DialogType.RewardAdExplain, DialogShow.REPLACE_CURRENT);
             AdController.instance.setFreeCallBack(null);
@@ -61,9 +61,9 @@ public class RewardAdRegion : MonoBehaviour
             {
                 RewardAdRegion.instance.isAllowReward = false;
                 // Random.Range with ints excludes the upper bound, so the bonus is 40 to 69 coins.
-                int radomNum = UnityEngine.Random.Range(40, 70);
+                int randomNum = UnityEngine.Random.Range(40, 70);
                 DialogController.instance.ShowDialog(DialogType.RewardAd, DialogShow.REPLACE_CURRENT);
-                AdRewardDialog.instance.SetCoinCount(radomNum);
+                AdRewardDialog.instance.SetCoinCount(randomNum);
 
                 RewardAdRegion.instance.startCoin.SetActive(false);
             }

@@ -11,10 +11,10 @@ public class ServerConfigManager
     /// one changes every later lookup.
     /// </summary>
     public static string INTER_AD_SHOW_INTERVAL_WITH_INSTALL = "inter_ad_show_interval_with_install";//老新用户插屏间隔时间差
-    public static string INTER_AD_SHOW_INTERVA = "inter_ad_show_interval";
+    public static string INTER_AD_SHOW_INTERVAL = "inter_ad_show_interval";
 
     private const string ENDLESS_TOTAL_TIME = "endless_total_time";
-    private const string WARING_TIME_VALUE = "waring_time_value";
+    private const string WARNING_TIME_VALUE = "waring_time_value";
     public static string ENDLESS_MATCH_WORD_REWARD = "endless_match_word_reward";
     
     public ServerConfigManager()
@@ -37,9 +37,9 @@ public class ServerConfigManager
         return CommonSdkParamsImpl.GetInstance().GetInt(ENDLESS_TOTAL_TIME, 180);
     }
 
-    internal int getWaringTimeValue()
+    internal int getWarningTimeValue()
     {
-        return CommonSdkParamsImpl.GetInstance().GetInt(WARING_TIME_VALUE, 30);
+        return CommonSdkParamsImpl.GetInstance().GetInt(WARNING_TIME_VALUE, 30);
     }
 
     public int getInterAdShowWithInstallInterval()
@@ -48,9 +48,9 @@ public class ServerConfigManager
         return CommonSdkParamsImpl.GetInstance().GetInt(INTER_AD_SHOW_INTERVAL_WITH_INSTALL, 60 * 60 * 2);
     }
     
-    public int getShowInterAdInterva()
+    public int getShowInterAdInterval()
     {
-        return CommonSdkParamsImpl.GetInstance().GetInt(INTER_AD_SHOW_INTERVA, 60);
+        return CommonSdkParamsImpl.GetInstance().GetInt(INTER_AD_SHOW_INTERVAL, 60);
     }
     
     public int getMatchWordReward()

@@ -33,7 +33,7 @@ public class TimeUpDialog : Dialog
 		// Type 0 declines and goes to the endless result. Type 1 watches a video for extra time.
 		if (type == 0)
 		{
-			BottomBanner.instance.DestoryBanner();
+			BottomBanner.instance.DestroyBanner();
 			DialogController.instance.ShowDialog(DialogType.EndlessWin, DialogShow.REPLACE_CURRENT);
 		}
 		else if (type == 1)
@@ -78,7 +78,7 @@ public class TimeUpDialog : Dialog
 				// Closing the ad without a reward ends the round, just as declining does.
 				if (!isReward)
 				{
-					BottomBanner.instance.DestoryBanner();
+					BottomBanner.instance.DestroyBanner();
 					DialogController.instance.ShowDialog(DialogType.EndlessWin, DialogShow.REPLACE_CURRENT);
 				}
 				AdController.instance.setAddTimeCallBack(null);

@@ -136,7 +136,7 @@ public class WinDialog : Dialog
     //aniEnd状态可发送奖励广告请求
     public void aniEnd()
     {
-        if (AdController.instance.IsLoadeRewardVideoAdSuccess())
+        if (AdController.instance.IsLoadRewardVideoAdSuccess())
         {
             StatisticAnalysis.OnWinShow("Has reward ad");
             // The offer appears two seconds after the animation ends; the buttons stay locked
@@ -151,7 +151,7 @@ public class WinDialog : Dialog
             buttonPlayAgin.GetComponent<Button>().enabled = true;
             ButtonBack.GetComponent<Button>().enabled = true;
             StatisticAnalysis.OnWinShow("No reward ad");
-            if (AdController.instance.IsCanLoadeRewardVideoAd())
+            if (AdController.instance.IsCanLoadRewardVideoAd())
             {
                 AdController.instance.LoadRewardVideoAd();
             }
@@ -161,7 +161,7 @@ public class WinDialog : Dialog
     {
         buttonPlayAgin.GetComponent<Button>().enabled = true;
         ButtonBack.GetComponent<Button>().enabled = true;
-        if (AdController.instance.IsLoadeRewardVideoAdSuccess())   
+        if (AdController.instance.IsLoadRewardVideoAdSuccess())   
         {
             switch (GameState.difficulty)
             {
@@ -226,10 +226,10 @@ public class WinDialog : Dialog
         AdController.instance.setPassCallBack(rewardCallBack);
         rewardAd.SetActive(false);
     }
-    private void OnIntersitialAdClose()
+    private void OnInterstitialAdClose()
     {
         // Unsubscribing first keeps a later interstitial close from firing this handler again.
-        AdController.instance.onIntersitialAdClose -= OnIntersitialAdClose;
+        AdController.instance.onInterstitialAdClose -= OnInterstitialAdClose;
         // The close is delayed 0.8 seconds while the scene load starts immediately.
         Timer.Schedule(instance, 0.8f, () =>
         {
@@ -277,7 +277,7 @@ public class WinDialog : Dialog
         {
             this.Close();
         });
-        if (AdController.instance.IsCanLoadeRewardVideoAd())
+        if (AdController.instance.IsCanLoadRewardVideoAd())
         {
             AdController.instance.LoadRewardVideoAd();
         }
@@ -327,14 +327,14 @@ public class WinDialog : Dialog
         if (!isOpenRewardAd)
         {
             // An interstitial is shown only after the configured interval since the last ad.
-            if ((System.DateTime.Now - AdController.lastShowAdTime).TotalSeconds >= ServerConfigManager.GetInstance().getShowInterAdInterva())
+            if ((System.DateTime.Now - AdController.lastShowAdTime).TotalSeconds >= ServerConfigManager.GetInstance().getShowInterAdInterval())
             {
-                if (AdController.instance.ShowIntersitialAd())
+                if (AdController.instance.ShowInterstitialAd())
                 {
                     turnTag = tag;
                     // Scene change is deferred until the interstitial closes; turnTag remembers
                     // whether to load scene 2 or scene 1.
-                    AdController.instance.onIntersitialAdClose += OnIntersitialAdClose;
+                    AdController.instance.onInterstitialAdClose += OnInterstitialAdClose;
                     AdController.lastShowAdTime = System.DateTime.Now;
                 }
                 else
@@ -342,7 +342,7 @@ public class WinDialog : Dialog
                     closeAfterAd(tag);
                     if (AdController.instance.isCanloadInterstitial())
                     {
-                        AdController.instance.LoadIntersitialAd();
+                        AdController.instance.LoadInterstitialAd();
                     }
                 }
             }

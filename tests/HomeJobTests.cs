@@ -57,7 +57,7 @@ public class HomeJobTests : GameTest
         Boot();
         Click("Box 1");
         Click("Claim", 3);
-        Assert.Null(AdController.instance.onRewrdAdError);
+        Assert.Null(AdController.instance.onRewardAdError);
     }
 
     [Fact]
@@ -116,13 +116,13 @@ public class HomeJobTests : GameTest
         Application.internetReachability = NetworkReachability.NotReachable;
         Host.Run(1);
         Assert.DoesNotContain("Free coins", Look());
-        Assert.False(AdController.instance.ShowIntersitialAd());
+        Assert.False(AdController.instance.ShowInterstitialAd());
         Boot();
         Assert.Contains("Free coins", Look());
-        Assert.True(AdController.instance.IsLoadeRewardVideoAdSuccess());
+        Assert.True(AdController.instance.IsLoadRewardVideoAdSuccess());
         var printed = Printed(() =>
         {
-            Assert.True(AdController.instance.ShowIntersitialAd());
+            Assert.True(AdController.instance.ShowInterstitialAd());
             Click("Play");
             Click("ANIMALS");
             Click("Normal");

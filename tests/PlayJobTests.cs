@@ -141,7 +141,7 @@ public class PlayJobTests : GameTest
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         Click("Back", 4);
         Assert.Contains("Scene: Category", Look());
-        Assert.True(AdController.instance.IsLoadeRewardVideoAdSuccess());
+        Assert.True(AdController.instance.IsLoadRewardVideoAdSuccess());
     }
 
     [Fact]

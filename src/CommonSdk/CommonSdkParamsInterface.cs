@@ -65,9 +65,9 @@ namespace CommonSdk
 		{
 			// Example: type "admob_banner", positionId "home" gives
 			// "admob_banner_ad_refresh_home".
-			long interval = (long)GetInstance().GetLong(type + AD_REFRESH + positionId, -1);
+			long interval = GetInstance().GetLong(type + AD_REFRESH + positionId, -1);
 			if (interval == -1) {
-				interval = (long)GetInstance().GetLong(type + AD_REFRESH + DEFAULT, -1);
+				interval = GetInstance().GetLong(type + AD_REFRESH + DEFAULT, -1);
 			}
 
 			if (interval == -1) {
