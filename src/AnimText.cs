@@ -36,7 +36,7 @@ public class AnimText : MonoBehaviour {
         Text nowShowText = gameObject.GetComponent<Text>();
 
         nowShowText.text = answerText.text;
-        nowShowText.color = Questionbg.GetColor(Questionbg.instance.GetAnserNumber());
+        nowShowText.color = Questionbg.GetColor(Questionbg.instance.GetAnswerNumber());
         // answerText is emptied after copying, ready for the next answer.
         answerText.text = string.Empty;
         Animator nowAnimator = gameObject.GetComponent<Animator>();
@@ -48,7 +48,7 @@ public class AnimText : MonoBehaviour {
         Text nowShowText = gameObject.GetComponent<Text>();
 
         nowShowText.text = answerText.text;
-        nowShowText.color = EndlessQuestionBg.GetColor(EndlessQuestionBg.instance.GetAnserNumber());
+        nowShowText.color = EndlessQuestionBg.GetColor(EndlessQuestionBg.instance.GetAnswerNumber());
         answerText.text = string.Empty;
         Animator nowAnimator = gameObject.GetComponent<Animator>();
 

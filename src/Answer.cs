@@ -41,8 +41,6 @@ public class Answer : MonoBehaviour {
         if (gameLevel.Answers.Count <= SHOW_NUMBER)
         {
             textChar = new Text[gameLevel.Answers.Count];
-
-            textChar = new Text[gameLevel.Answers.Count];
             answers = new string[gameLevel.Answers.Count];
             has = new bool[gameLevel.Answers.Count];
             foreach (string s in gameLevel.Answers.Keys)

@@ -60,17 +60,17 @@ public class ChooseContorller : BaseMeshEffect
     private void OnGUI()
     {
         LineRenderer line = backImage.GetComponent<LineRenderer>();
-        Text temp = gameObject.GetComponent<Text>();
-        if (temp.text.Length > 0)
+        Text text = gameObject.GetComponent<Text>();
+        if (text.text.Length > 0)
         {
             // The line is centred on the transform, 4 units below it, and spans the text width.
             // The line is removed when the text is empty.
-            Vector3 mousePosition = new Vector3(transform.position.x - rect.width / 2, transform.position.y - 4, transform.position.z);
-            Vector3 mousePosition1 = new Vector3(transform.position.x+ rect.width / 2, transform.position.y - 4, transform.position.z);
+            Vector3 lineStart = new Vector3(transform.position.x - rect.width / 2, transform.position.y - 4, transform.position.z);
+            Vector3 lineEnd = new Vector3(transform.position.x+ rect.width / 2, transform.position.y - 4, transform.position.z);
             line.positionCount = 2;
-            line.SetPosition(0, mousePosition);
-            line.SetPosition(1, mousePosition1);
-            line.material.color = Questionbg.GetColor(Questionbg.instance.GetAnserNumber());
+            line.SetPosition(0, lineStart);
+            line.SetPosition(1, lineEnd);
+            line.material.color = Questionbg.GetColor(Questionbg.instance.GetAnswerNumber());
         }
         else
         {

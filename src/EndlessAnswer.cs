@@ -40,7 +40,6 @@ public class EndlessAnswer : MonoBehaviour
         if (gameLevel.Answers.Count <= SHOW_NUMBER)
         {
             textChar = new Text[gameLevel.Answers.Count];
-            textChar = new Text[gameLevel.Answers.Count];
             answers = new string[gameLevel.Answers.Count];
             has = new bool[gameLevel.Answers.Count];
 

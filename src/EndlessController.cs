@@ -65,7 +65,7 @@ public class EndlessController : BaseController {
         checkTimer = true;
     }
 
-    public void setChectTimer() {
+    public void setCheckTimer() {
         this.checkTimer = true;
     }
 
@@ -163,7 +163,7 @@ public class EndlessController : BaseController {
             txtTimer.text = TimeUtil.FormatTimeToMMSS(timeUptimeValue);
             progressBar.fillAmount = timeUptimeValue / totalTime;
         } else {
-            // This runs once per run-out, since the countdown stays off until setChectTimer turns
+            // This runs once per run-out, since the countdown stays off until setCheckTimer turns
             // it back on.
             checkTimer = false;
             timeUptimeValue = 0;

@@ -19,8 +19,8 @@ public class EndlessQuestion : MonoBehaviour
     public Text animalText;
     public Canvas cvs;
 
-    List<Vector2> tempsPostions = new List<Vector2>();
-    List<Vector2> answerPostions = new List<Vector2>();
+    List<Vector2> tempPositions = new List<Vector2>();
+    List<Vector2> answerPositions = new List<Vector2>();
 
     public Transform Question;
 
@@ -40,7 +40,7 @@ public class EndlessQuestion : MonoBehaviour
         // map.Length characters long.
         textChar = new Text[gameLevel.map.Length, gameLevel.map.Length];
         this.gameLevel = gameLevel;
-        answerPostions.Clear();
+        answerPositions.Clear();
         string[] maps = gameLevel.map;
         AddText(maps);
     }
@@ -78,7 +78,7 @@ public class EndlessQuestion : MonoBehaviour
         }
         showAni = true;
         // Starts the chained fade-in at row 0. showAni stays true until row 10 finishes.
-        sss(0);
+        FadeInRows(0);
     }
 
     //顺序动画
@@ -104,14 +104,14 @@ public class EndlessQuestion : MonoBehaviour
     /// Schedules one row every 0.05 s by having each callback schedule the next. Rows 0 to 10 are
     /// started, so a row begins before the one above it has finished fading.
     /// </summary>
-    public void sss(int y)
+    public void FadeInRows(int y)
     {
         Timer.Schedule(instance, 0.05f, () => {
             instance.StartCoroutine(updateText(y));
             y++;
             if(y < 11)
             {
-                instance.sss(y);
+                instance.FadeInRows(y);
             }
         });
     }
@@ -123,25 +123,25 @@ public class EndlessQuestion : MonoBehaviour
     /// </summary>
     internal void OnDragText(int startX, int startY, int endX, int endY)
     {
-        tempsPostions.Clear();
+        tempPositions.Clear();
         if (endX == startX)
         {
             if (startY == endY)
             {
-                ChangeText(endX, endY);
+                AddTempPosition(endX, endY);
             }
             else if (startY > endY)
             {
                 for (int i = startY; i >= endY; i--)
                 {
-                    ChangeText(startX, i);
+                    AddTempPosition(startX, i);
                 }
             }
             else
             {
                 for (int i = startY; i <= endY; i++)
                 {
-                    ChangeText(startX, i);
+                    AddTempPosition(startX, i);
                 }
             }
         }
@@ -151,14 +151,14 @@ public class EndlessQuestion : MonoBehaviour
             {
                 for (int i = startX; i >= endX; i--)
                 {
-                    ChangeText(i, startY);
+                    AddTempPosition(i, startY);
                 }
             }
             else
             {
                 for (int i = startX; i <= endX; i++)
                 {
-                    ChangeText(i, startY);
+                    AddTempPosition(i, startY);
                 }
             }
         }
@@ -168,14 +168,14 @@ public class EndlessQuestion : MonoBehaviour
             {
                 for (int i = startX, j = startY; i >= endX && j >= endY; i--, j--)
                 {
-                    ChangeText(i, j);
+                    AddTempPosition(i, j);
                 }
             }
             else
             {
                 for (int i = startX, j = startY; i >= endX && j <= endY; i--, j++)
                 {
-                    ChangeText(i, j);
+                    AddTempPosition(i, j);
                 }
             }
         }
@@ -183,14 +183,14 @@ public class EndlessQuestion : MonoBehaviour
         {
             for (int i = startX, j = startY; i <= endX && j >= endY; i++, j--)
             {
-                ChangeText(i, j);
+                AddTempPosition(i, j);
             }
         }
         else
         {
             for (int i = startX, j = startY; i <= endX && j <= endY; i++, j++)
             {
-                ChangeText(i, j);
+                AddTempPosition(i, j);
             }
         }
 
@@ -217,19 +217,19 @@ public class EndlessQuestion : MonoBehaviour
         Hint.instance.DoHint(pos, pos2,type);
     }
 
-    private void ChangeText(int i, int j)
+    private void AddTempPosition(int i, int j)
     {
-        tempsPostions.Add(new Vector2(i,j));
+        tempPositions.Add(new Vector2(i,j));
 
     }
 
     /// <summary>
     /// Keeps the cells of the last drag as solved. ResetAndKeepAnswers paints them white.
     /// </summary>
-    internal void AnswerSucess()
+    internal void AnswerSuccess()
     {
-        answerPostions.AddRange(tempsPostions);
-        tempsPostions.Clear();
+        answerPositions.AddRange(tempPositions);
+        tempPositions.Clear();
     }
 
     internal void ResetAndKeepAnswers()
@@ -238,15 +238,15 @@ public class EndlessQuestion : MonoBehaviour
         {
             text.color = Color.black;
         }
-        foreach (var item in answerPostions)
+        foreach (var item in answerPositions)
         {
             textChar[(int)item.x, (int)item.y].color = Color.white;
         }
     }
 
     /// <summary>
-    /// Mirrors sss for the fade-out, one row every 0.05 s. The next grid is loaded from the last
-    /// callback, which runs before the last rows have finished fading.
+    /// Mirrors FadeInRows for the fade-out, one row every 0.05 s. The next grid is loaded from the
+    /// last callback, which runs before the last rows have finished fading.
     /// </summary>
     public void clear(int j)
     {

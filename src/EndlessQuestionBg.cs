@@ -25,7 +25,7 @@ public class EndlessQuestionBg : MonoBehaviour
 
     GameObject[] lines;
     bool pointerDown;
-    Vector2 startPostion;
+    Vector2 startPosition;
     int startX;
     int startY;
     int endX;
@@ -83,12 +83,12 @@ public class EndlessQuestionBg : MonoBehaviour
         }
     }
 
-    public int GetAnserNumber()
+    public int GetAnswerNumber()
     {
         return answerNumbers;
     }
 
-    internal void SetAnserNumber(int number)
+    internal void SetAnswerNumber(int number)
     {
         answerNumbers = number;
     }
@@ -110,7 +110,7 @@ public class EndlessQuestionBg : MonoBehaviour
     private void OnPointerDown(PointerEventData eventData, GameObject obj)
     {
         pointerDown = true;
-        startPostion = eventData.pressPosition;
+        startPosition = eventData.pressPosition;
     }
 
     private void OnDrag(PointerEventData eventData, GameObject obj)
@@ -119,10 +119,10 @@ public class EndlessQuestionBg : MonoBehaviour
         {
             // Only cellSize.x is used for the offset below, which assumes square cells.
             Vector2 cellSize = question.GetComponent<GridLayoutGroup>().cellSize;
-            int arrLength = gameLevel.map.Length - 1;
+            int lastIndex = gameLevel.map.Length - 1;
             Vector2 pos = new Vector2();
             Vector2 pos2 = new Vector2();
-            RectTransformUtility.ScreenPointToLocalPointInRectangle(gameObject.GetComponent<RectTransform>(), startPostion, camera, out pos);
+            RectTransformUtility.ScreenPointToLocalPointInRectangle(gameObject.GetComponent<RectTransform>(), startPosition, camera, out pos);
             RectTransformUtility.ScreenPointToLocalPointInRectangle(gameObject.GetComponent<RectTransform>(), eventData.position, camera, out pos2);
 
             // Moves the origin from the rect's centre to its lower-left corner. 5.5 cells is half
@@ -189,37 +189,37 @@ public class EndlessQuestionBg : MonoBehaviour
             int beginX = (int)(x / cellSize.x );
             // Cell rows count from the top, so y is flipped. With 11 rows, a local y in the bottom
             // cell maps to row 10.
-            int beginY = arrLength - (int)(y / cellSize.y );
+            int beginY = lastIndex - (int)(y / cellSize.y );
             int endx = (int)(x2 / cellSize.x);
-            int endy = arrLength - (int)(y2 / cellSize.y);
+            int endy = lastIndex - (int)(y2 / cellSize.y);
 
-            // Clamps all four indices into 0..arrLength. Because of this, the out-of-range
+            // Clamps all four indices into 0..lastIndex. Because of this, the out-of-range
             // branches further down can no longer be reached.
             if (beginX < 0)
                 beginX = 0;
-            else if(beginX > arrLength)
-                beginX = arrLength;
+            else if(beginX > lastIndex)
+                beginX = lastIndex;
             if (beginY < 0)
                 beginY = 0;
-            else if (beginY > arrLength)
-                beginY = arrLength;
+            else if (beginY > lastIndex)
+                beginY = lastIndex;
             if (endx < 0)
                 endx = 0;
-            else if (endx > arrLength)
-                endx = arrLength;
+            else if (endx > lastIndex)
+                endx = lastIndex;
             if (endy < 0)
                 endy = 0;
-            else if (endy > arrLength)
-                endy = arrLength;
+            else if (endy > lastIndex)
+                endy = lastIndex;
 
             // Even after the pixel snap, integer truncation can leave the two axes of a diagonal
             // unequal. Each case below trims the longer axis so |dx| equals |dy| and the cells
             // stay on a true 45° line.
             if (beginY == endy)
             {
-                if(endx > arrLength)
+                if(endx > lastIndex)
                 {
-                    endx = arrLength;
+                    endx = lastIndex;
                 }
                 else if (endx < 0)
                 {
@@ -227,20 +227,20 @@ public class EndlessQuestionBg : MonoBehaviour
                 }
             }else if(beginX == endx)
             {
-                if (endy > arrLength)
+                if (endy > lastIndex)
                 {
-                    endy = arrLength;
+                    endy = lastIndex;
                 }
                 else if(endy < 0)
                 {
                     endy = 0;
                 }
-            }else if(endx > arrLength)
+            }else if(endx > lastIndex)
             {
-                if (endy > arrLength)
+                if (endy > lastIndex)
                 {
-                    endx = arrLength;
-                    endy = arrLength;
+                    endx = lastIndex;
+                    endy = lastIndex;
                     if (System.Math.Abs(endx - beginX) > System.Math.Abs(endy - beginY))
                     {
                         endx = beginX + System.Math.Abs(endy - beginY);
@@ -252,7 +252,7 @@ public class EndlessQuestionBg : MonoBehaviour
                 }
                 else if (endy < 0)
                 {
-                    endx = arrLength;
+                    endx = lastIndex;
                     endy = 0;
                     if (System.Math.Abs(endx - beginX) > System.Math.Abs(endy - beginY))
                     {
@@ -262,13 +262,13 @@ public class EndlessQuestionBg : MonoBehaviour
                     {
                         endy = beginY - System.Math.Abs(endx - beginX);
                     }
-                }else if(System.Math.Abs(arrLength - beginX) > System.Math.Abs(endy - beginY))
+                }else if(System.Math.Abs(lastIndex - beginX) > System.Math.Abs(endy - beginY))
                 {
                     endx = beginX + System.Math.Abs(endy - beginY);
                 }
                 else
                 {
-                    endx = arrLength;
+                    endx = lastIndex;
                     if (endy > beginY)
                     {
                         endy = beginY + System.Math.Abs(endx - beginX);
@@ -280,10 +280,10 @@ public class EndlessQuestionBg : MonoBehaviour
                 }
             }else if(endx < 0)
             {
-                if (endy > arrLength)
+                if (endy > lastIndex)
                 {
                     endx = 0;
-                    endy = arrLength;
+                    endy = lastIndex;
                     if (System.Math.Abs(-beginX) > System.Math.Abs(endy - beginY))
                     {
                         endx = beginX - System.Math.Abs(endy - beginY);
@@ -295,7 +295,7 @@ public class EndlessQuestionBg : MonoBehaviour
                 }
                 else if (endy < 0)
                 {
-                    endx = arrLength;
+                    endx = lastIndex;
                     endy = 0;
                     if (System.Math.Abs(-beginX) > System.Math.Abs(endy - beginY))
                     {
@@ -321,9 +321,9 @@ public class EndlessQuestionBg : MonoBehaviour
                         endy = beginY - System.Math.Abs(endx - beginX);
                     }
                 }
-            }else if (endy > arrLength)
+            }else if (endy > lastIndex)
             {
-                endy = arrLength;
+                endy = lastIndex;
                 if (System.Math.Abs(endx - beginX) > System.Math.Abs(endy - beginY))
                 {
                     if (endx > beginX)
@@ -397,8 +397,8 @@ public class EndlessQuestionBg : MonoBehaviour
     {
         Vector2 size = gameObject.GetComponent<RectTransform>().sizeDelta;
         RectTransform rect = gameObject.GetComponent<RectTransform>();
-        LineRenderer lineRenderer = lines[GetAnserNumber()].GetComponent<LineRenderer>();
-        Color color = GetColor(GetAnserNumber());
+        LineRenderer lineRenderer = lines[GetAnswerNumber()].GetComponent<LineRenderer>();
+        Color color = GetColor(GetAnswerNumber());
         lineRenderer.material.color = color;
         lineRenderer.positionCount = 2;
         pos.y = pos.y - (size.y / 2 + rect.offsetMin.y);
@@ -421,7 +421,7 @@ public class EndlessQuestionBg : MonoBehaviour
                 {
                     // The cells are kept as solved whenever the coordinates match, even if the
                     // time check below then rejects the word.
-                    EndlessQuestion.instance.AnswerSucess();
+                    EndlessQuestion.instance.AnswerSuccess();
                     // A matched word counts only while time remains. It returns early so the line
                     // stays drawn and the next drag uses a fresh line.
                     if (!EndlessAnswer.instance.IsAnswered(index) && EndlessController.instance.timeUptimeValue > 0)
@@ -455,7 +455,7 @@ public class EndlessQuestionBg : MonoBehaviour
         }
         // With no match, only the line in progress is emptied. Lines for words already found are
         // left alone.
-        LineRenderer lr = lines[GetAnserNumber()].GetComponent<LineRenderer>();
+        LineRenderer lr = lines[GetAnswerNumber()].GetComponent<LineRenderer>();
         lr.positionCount = 0;
         pointerDown = false;
     }
@@ -466,11 +466,11 @@ public class EndlessQuestionBg : MonoBehaviour
     /// </summary>
     private bool IsMatch(string item)
     {
-        string[] sss = item.Split(',');
-        int beginX = int.Parse(sss[1] );
-        int beginY = int.Parse(sss[0] );
-        int endx = int.Parse(sss[3] );
-        int endy = int.Parse(sss[2] );
+        string[] split = item.Split(',');
+        int beginX = int.Parse(split[1] );
+        int beginY = int.Parse(split[0] );
+        int endx = int.Parse(split[3] );
+        int endy = int.Parse(split[2] );
 
         return (beginY == startY && beginX == startX && endx == endX && endy == endY) 
             || (beginY == endY  && beginX == endX && endx == startX && endy == startY);

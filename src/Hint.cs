@@ -20,7 +20,7 @@ public class Hint : MonoBehaviour {
     [HideInInspector]
     public float hintValue;
 
-    Vector4 hintPostion = new Vector4();
+    Vector4 hintPosition = new Vector4();
     //花费count1 每题使用一次
     [HideInInspector]
     public int HintOneNumber;
@@ -139,10 +139,10 @@ public class Hint : MonoBehaviour {
         int pos3 = int.Parse(h[2]);
 
         Question.instance.DoHitAnim(pos0, pos1, pos2, pos3, type);
-        hintPostion.x = pos0;
-        hintPostion.y = pos1;
-        hintPostion.z = pos2;
-        hintPostion.w = pos3;
+        hintPosition.x = pos0;
+        hintPosition.y = pos1;
+        hintPosition.z = pos2;
+        hintPosition.w = pos3;
     }
 
     public void HightLightTextEndless(int type)
@@ -218,10 +218,10 @@ public class Hint : MonoBehaviour {
         int pos3 = int.Parse(h[2]);
 
         EndlessQuestion.instance.DoHitAnim(pos0, pos1, pos2, pos3, type);
-        hintPostion.x = pos0;
-        hintPostion.y = pos1;
-        hintPostion.z = pos2;
-        hintPostion.w = pos3;
+        hintPosition.x = pos0;
+        hintPosition.y = pos1;
+        hintPosition.z = pos2;
+        hintPosition.w = pos3;
     }
 
     /// <summary>
@@ -243,7 +243,7 @@ public class Hint : MonoBehaviour {
         }
         else
         {
-            CurrencyController.DebitBalance(coins); ;
+            CurrencyController.DebitBalance(coins);
         }
      
 
@@ -254,7 +254,7 @@ public class Hint : MonoBehaviour {
     internal void CancelHintAnswer(Vector4 answer, Vector4 reverseAnswer)
     {
         // Clears the hint only if the found word matches it in either direction.
-        if (hintPostion == answer || hintPostion == reverseAnswer)
+        if (hintPosition == answer || hintPosition == reverseAnswer)
         {
             lineHint.positionCount = 0;
             doHintAnim = false;

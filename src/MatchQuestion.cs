@@ -15,8 +15,8 @@ public class MatchQuestion : MonoBehaviour
     public Text animalText;
     private Text[,] textChar;
     public Canvas cvs;
-    private List<Vector2> tempsPostions = new List<Vector2>();
-    private List<Vector2> answerPostions = new List<Vector2>();
+    private List<Vector2> tempPositions = new List<Vector2>();
+    private List<Vector2> answerPositions = new List<Vector2>();
 
     public MatchQuestionbg bg;
 
@@ -60,22 +60,22 @@ public class MatchQuestion : MonoBehaviour
     {
 
         // The pending cell list is rebuilt on every drag event, so only the last snapped line is
-        // kept for AnswerSucess.
-        tempsPostions.Clear();
+        // kept for AnswerSuccess.
+        tempPositions.Clear();
         string answer = string.Empty;
         if (endX == startX)
         {
             // A zero-length drag selects the single cell under the pointer.
             if (startY == endY)
             {
-                ChangeText(endX, endY);
+                AddTempPosition(endX, endY);
                 answer = textChar[endX, endY].text;
             }
             else if (startY > endY)
             {
                 for (int i = startY; i >= endY; i--)
                 {
-                    ChangeText(startX, i);
+                    AddTempPosition(startX, i);
                     answer += textChar[startX, i].text;
                 }
             }
@@ -84,7 +84,7 @@ public class MatchQuestion : MonoBehaviour
             {
                 for (int i = startY; i <= endY; i++)
                 {
-                    ChangeText(startX, i);
+                    AddTempPosition(startX, i);
                     answer += textChar[startX, i].text;
                 }
             }
@@ -95,7 +95,7 @@ public class MatchQuestion : MonoBehaviour
             {
                 for (int i = startX; i >= endX; i--)
                 {
-                    ChangeText(i, startY);
+                    AddTempPosition(i, startY);
                     answer += textChar[i, startY].text;
                 }
             }
@@ -103,7 +103,7 @@ public class MatchQuestion : MonoBehaviour
             {
                 for (int i = startX; i <= endX; i++)
                 {
-                    ChangeText(i, startY);
+                    AddTempPosition(i, startY);
                     answer += textChar[i, startY].text;
                 }
             }
@@ -115,7 +115,7 @@ public class MatchQuestion : MonoBehaviour
             {
                 for (int i = startX, j = startY; i >= endX && j >= endY; i--, j--)
                 {
-                    ChangeText(i, j);
+                    AddTempPosition(i, j);
                     answer += textChar[i, j].text;
                 }
             }
@@ -123,7 +123,7 @@ public class MatchQuestion : MonoBehaviour
             {
                 for (int i = startX, j = startY; i >= endX && j <= endY; i--, j++)
                 {
-                    ChangeText(i, j);
+                    AddTempPosition(i, j);
                     answer += textChar[i, j].text;
                 }
             }
@@ -132,7 +132,7 @@ public class MatchQuestion : MonoBehaviour
         {
             for (int i = startX, j = startY; i <= endX && j >= endY; i++, j--)
             {
-                ChangeText(i, j);
+                AddTempPosition(i, j);
                 answer += textChar[i, j].text;
             }
         }
@@ -140,7 +140,7 @@ public class MatchQuestion : MonoBehaviour
         {
             for (int i = startX, j = startY; i <= endX && j <= endY; i++, j++)
             {
-                ChangeText(i, j);
+                AddTempPosition(i, j);
                 answer += textChar[i, j].text;
             }
         }
@@ -170,19 +170,19 @@ public class MatchQuestion : MonoBehaviour
         Hint.instance.DoHint(pos, pos2, type);
     }
 
-    private void ChangeText(int i, int j)
+    private void AddTempPosition(int i, int j)
     {
-        tempsPostions.Add(new Vector2(i, j));
+        tempPositions.Add(new Vector2(i, j));
     }
 
     /// <summary>
     /// Moves the pending cells into the found set; call it after OnDragText for the matching line,
     /// otherwise stale or empty cells are recorded.
     /// </summary>
-    internal void AnswerSucess()
+    internal void AnswerSuccess()
     {
-        answerPostions.AddRange(tempsPostions);
-        tempsPostions.Clear();
+        answerPositions.AddRange(tempPositions);
+        tempPositions.Clear();
 
     }
 
@@ -197,7 +197,7 @@ public class MatchQuestion : MonoBehaviour
             text.color = Color.black;
         }
 
-        foreach (Vector2 pos in answerPostions)
+        foreach (Vector2 pos in answerPositions)
         {
             textChar[(int)pos.x, (int)pos.y].color = Color.white;
         }

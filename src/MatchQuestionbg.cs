@@ -19,7 +19,7 @@ public class MatchQuestionbg : MonoBehaviour
     public Camera camera;
     private bool pointerDown;
     private bool isSelfDraw;
-    private Vector2 startPostion;
+    private Vector2 startPosition;
     public Button hintButton1;
     public Button hintButton2;
     public MatchQuestion matchQuestion;
@@ -50,12 +50,12 @@ public class MatchQuestionbg : MonoBehaviour
         }
     }
 
-    public int GetAnserNumber()
+    public int GetAnswerNumber()
     {
         return answerNumbers;
     }
 
-    internal void SetAnserNumber(int number)
+    internal void SetAnswerNumber(int number)
     {
         answerNumbers = number;
     }
@@ -82,7 +82,7 @@ public class MatchQuestionbg : MonoBehaviour
     private void OnPointerDown(PointerEventData eventData, GameObject obj)
     {
         pointerDown = true;
-        startPostion = eventData.pressPosition;
+        startPosition = eventData.pressPosition;
 
     }
 
@@ -93,11 +93,11 @@ public class MatchQuestionbg : MonoBehaviour
         {
             isSelfDraw = true;
             // Highest valid row and column index.
-            int pos = gameLevel.map.Length - 1;
+            int lastIndex = gameLevel.map.Length - 1;
             Vector2 size = question.GetComponent<GridLayoutGroup>().cellSize;
             Vector2 pos1 = new Vector2();
             Vector2 pos2 = new Vector2();
-            RectTransformUtility.ScreenPointToLocalPointInRectangle(gameObject.GetComponent<RectTransform>(), startPostion, camera, out pos1);
+            RectTransformUtility.ScreenPointToLocalPointInRectangle(gameObject.GetComponent<RectTransform>(), startPosition, camera, out pos1);
             RectTransformUtility.ScreenPointToLocalPointInRectangle(gameObject.GetComponent<RectTransform>(), eventData.position, camera, out pos2);
 
             // Shifts local coordinates by 5.5 cells so the grid origin becomes its lower-left
@@ -165,50 +165,50 @@ public class MatchQuestionbg : MonoBehaviour
                 }
             }
             int startX = (int)(startXPosition / size.x);
-            // Rows count down from the top, so y is flipped: with pos 10 and a local y in the
+            // Rows count down from the top, so y is flipped: with lastIndex 10 and a local y in the
             // lowest cell, the row is 10.
-            int startY = pos - (int)(startYPosition / size.y);
+            int startY = lastIndex - (int)(startYPosition / size.y);
             int endX = (int)(endXPosition / size.x);
-            int endY = pos - (int)(endYPosition / size.y);
-            // Clamps each index into 0..pos; the diagonal branches below then shorten one axis so
-            // the line stays exactly 45 degrees.
+            int endY = lastIndex - (int)(endYPosition / size.y);
+            // Clamps each index into 0..lastIndex; the diagonal branches below then shorten one axis
+            // so the line stays exactly 45 degrees.
             if (startX < 0)
             {
                 startX = 0;
             }
-            else if (startX > pos)
+            else if (startX > lastIndex)
             {
-                startX = pos;
+                startX = lastIndex;
             }
             if (startY < 0)
             {
                 startY = 0;
             }
-            else if (startY > pos)
+            else if (startY > lastIndex)
             {
-                startY = pos;
+                startY = lastIndex;
             }
             if (endX < 0)
             {
                 endX = 0;
             }
-            else if (endX > pos)
+            else if (endX > lastIndex)
             {
-                endX = pos;
+                endX = lastIndex;
             }
             if (endY < 0)
             {
                 endY = 0;
             }
-            else if (endY > pos)
+            else if (endY > lastIndex)
             {
-                endY = pos;
+                endY = lastIndex;
             }
             if (startY == endY)
             {
-                if (endX > pos)
+                if (endX > lastIndex)
                 {
-                    endX = pos;
+                    endX = lastIndex;
                 }
                 else if (endX < 0)
                 {
@@ -217,21 +217,21 @@ public class MatchQuestionbg : MonoBehaviour
             }
             else if (startX == endX)
             {
-                if (endY > pos)
+                if (endY > lastIndex)
                 {
-                    endY = pos;
+                    endY = lastIndex;
                 }
                 else if (endY < 0)
                 {
                     endY = 0;
                 }
             }
-            else if (endX > pos)
+            else if (endX > lastIndex)
             {
-                if (endY > pos)
+                if (endY > lastIndex)
                 {
-                    endX = pos;
-                    endY = pos;
+                    endX = lastIndex;
+                    endY = lastIndex;
                     if (Math.Abs(endX - startX) > Math.Abs(endY - startY))
                     {
                         endX = startX + Math.Abs(endY - startY);
@@ -243,7 +243,7 @@ public class MatchQuestionbg : MonoBehaviour
                 }
                 else if (endY < 0)
                 {
-                    endX = pos;
+                    endX = lastIndex;
                     endY = 0;
                     if (Math.Abs(endX - startX) > Math.Abs(endY - startY))
                     {
@@ -256,13 +256,13 @@ public class MatchQuestionbg : MonoBehaviour
                 }
                 else
                 {
-                    if (Math.Abs(pos - startX) > Math.Abs(endY - startY))
+                    if (Math.Abs(lastIndex - startX) > Math.Abs(endY - startY))
                     {
                         endX = startX + Math.Abs(endY - startY);
                     }
                     else
                     {
-                        endX = pos;
+                        endX = lastIndex;
                         if (endY > startY)
                         {
                             endY = startY + Math.Abs(endX - startX);
@@ -276,10 +276,10 @@ public class MatchQuestionbg : MonoBehaviour
             }
             else if (endX < 0)
             {
-                if (endY > pos)
+                if (endY > lastIndex)
                 {
                     endX = 0;
-                    endY = pos;
+                    endY = lastIndex;
                     if (Math.Abs(-startX) > Math.Abs(endY - startY))
                     {
                         endX = startX - Math.Abs(endY - startY);
@@ -291,7 +291,7 @@ public class MatchQuestionbg : MonoBehaviour
                 }
                 else if (endY < 0)
                 {
-                    endX = pos;
+                    endX = lastIndex;
                     endY = 0;
                     if (Math.Abs(-startX) > Math.Abs(endY - startY))
                     {
@@ -322,9 +322,9 @@ public class MatchQuestionbg : MonoBehaviour
                     }
                 }
             }
-            else if (endY > pos)
+            else if (endY > lastIndex)
             {
-                endY = pos;
+                endY = lastIndex;
                 if (Math.Abs(endX - startX) > Math.Abs(endY - startY))
                 {
                     if (endX > startX)
@@ -401,7 +401,7 @@ public class MatchQuestionbg : MonoBehaviour
         RectTransform rect = gameObject.GetComponent<RectTransform>();
         // Reuses the line for the next unfound answer; the drag preview and a confirmed match both
         // draw here.
-        LineRenderer lineRenderer = lines[GetAnserNumber()].GetComponent<LineRenderer>();
+        LineRenderer lineRenderer = lines[GetAnswerNumber()].GetComponent<LineRenderer>();
         if (isSelfDraw)
         {
             lineRenderer.material.color = new Color(1f, 0.1f, 0.56f, 0.7f);
@@ -440,7 +440,7 @@ public class MatchQuestionbg : MonoBehaviour
             if (IsMatch(item) && !Answer.instance.IsAnswered(index))
             {
                 matchQuestion.OnDragText(startX, startY, endX, endY);
-                matchQuestion.AnswerSucess();
+                matchQuestion.AnswerSuccess();
                 Answer.instance.AnswerTheQuestion(index);
                 AnimText.instance.DoMatchAnimtion(isSelfDraw);
                 Sound.instance.Play(Sound.Others.Match, 1);
@@ -464,7 +464,7 @@ public class MatchQuestionbg : MonoBehaviour
             {
                 if (IsMatch(item))
                 {
-                    matchQuestion.AnswerSucess();
+                    matchQuestion.AnswerSuccess();
                     if (!Answer.instance.IsAnswered(index))
                     {
                         pointerDown = false;
@@ -482,7 +482,7 @@ public class MatchQuestionbg : MonoBehaviour
 
         // No new match: the live line is cleared, which includes a line drawn over an
         // already-found word.
-        LineRenderer lineRenderer = lines[GetAnserNumber()].GetComponent<LineRenderer>();
+        LineRenderer lineRenderer = lines[GetAnswerNumber()].GetComponent<LineRenderer>();
         lineRenderer.positionCount = 0;
         pointerDown = false;
     }

@@ -27,11 +27,11 @@ public class PauseDialog : Dialog
             if (SceneManager.GetActiveScene().name.Equals("Main"))
             {
                 //退出游戏时统计
-                StatisticAnalysis.GameQuit(Hint.instance.HintOneNumber, Hint.instance.HintTwoNumber, MainController.instance.GetPlayTime(), Questionbg.instance.GetAnserNumber(),Hint.instance.HintReWard);
+                StatisticAnalysis.GameQuit(Hint.instance.HintOneNumber, Hint.instance.HintTwoNumber, MainController.instance.GetPlayTime(), Questionbg.instance.GetAnswerNumber(),Hint.instance.HintReWard);
             }
             else if (SceneManager.GetActiveScene().name.Equals("Endless"))
             {
-                StatisticAnalysis.GameQuit(Hint.instance.HintOneNumber, Hint.instance.HintTwoNumber, EndlessController.instance.GetPlayTime(), EndlessQuestionBg.instance.GetAnserNumber(), Hint.instance.HintReWard);
+                StatisticAnalysis.GameQuit(Hint.instance.HintOneNumber, Hint.instance.HintTwoNumber, EndlessController.instance.GetPlayTime(), EndlessQuestionBg.instance.GetAnswerNumber(), Hint.instance.HintReWard);
             }
             CUtils.LoadScene(1);
         }

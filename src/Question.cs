@@ -23,8 +23,8 @@ public class Question : MonoBehaviour
     public Canvas cvs;
     Text[,] textChar;
 
-    List<Vector2> tempsPostions = new List<Vector2>();
-    List<Vector2> answerPostions = new List<Vector2>();
+    List<Vector2> tempPositions = new List<Vector2>();
+    List<Vector2> answerPositions = new List<Vector2>();
         
 
     void Awake()
@@ -38,7 +38,7 @@ public class Question : MonoBehaviour
         // that same length.
         textChar = new Text[gameLevel.map.Length, gameLevel.map.Length];
         this.gameLevel = gameLevel;
-        answerPostions.Clear();
+        answerPositions.Clear();
 
         string[] chars = gameLevel.map;
 
@@ -80,7 +80,7 @@ public class Question : MonoBehaviour
       
         // Starts the row-by-row fade-in from row 0; new cells are created fully transparent for
         // this.
-        sss(0);
+        FadeInRows(0);
 
     }
     /// <summary>
@@ -106,36 +106,36 @@ public class Question : MonoBehaviour
     /// Schedules itself once per row, 0.05 seconds apart, stopping after row 10, so all 11 rows
     /// start fading within about half a second.
     /// </summary>
-    public void sss(int y) {
+    public void FadeInRows(int y) {
         Timer.Schedule(instance, 0.05f, () => {
             instance.StartCoroutine(updateText(y));
             y++;
             if (y < 11)
             {
-                instance.sss(y);
+                instance.FadeInRows(y);
             }
         });
     }
     /// <summary>
-    /// Collects every cell from start to end inclusive into tempsPostions, in drag order, then
+    /// Collects every cell from start to end inclusive into tempPositions, in drag order, then
     /// moves the live line to the two end cells. The caller must pass a straight or 45 degree path;
     /// any other path stops at whichever axis reaches its end first.
     /// </summary>
     internal void OnDragText(int startX, int startY, int endX, int endY)
     {
-        tempsPostions.Clear();
+        tempPositions.Clear();
         if (endX == startX)
         {
             //x 不变
             if (startY == endY)
             {
-                ChangeText(endX, endY);
+                AddTempPosition(endX, endY);
             }
             else if (startY > endY)
             {
                 for (int i = startY; i >= endY; i--)
                 {
-                    ChangeText(startX, i);
+                    AddTempPosition(startX, i);
                 }
 
             }
@@ -143,7 +143,7 @@ public class Question : MonoBehaviour
             {
                 for (int i = startY; i <= endY; i++)
                 {
-                    ChangeText(startX, i);
+                    AddTempPosition(startX, i);
                 }
             }
         }
@@ -154,7 +154,7 @@ public class Question : MonoBehaviour
             {
                 for (int i = startX; i >= endX; i--)
                 {
-                    ChangeText(i, startY);
+                    AddTempPosition(i, startY);
                 }
 
             }
@@ -162,7 +162,7 @@ public class Question : MonoBehaviour
             {
                 for (int i = startX; i <= endX; i++)
                 {
-                    ChangeText(i, startY);
+                    AddTempPosition(i, startY);
                 }
             }
 
@@ -174,13 +174,13 @@ public class Question : MonoBehaviour
             {
                 for (int i = startX, j = startY; i >= endX && j >= endY; i--, j--)
                 {
-                    ChangeText(i, j);
+                    AddTempPosition(i, j);
                 }
             }
             else { 
                 for (int i = startX, j = startY; i >= endX && j <= endY; i--, j++)
                 {
-                    ChangeText(i, j);
+                    AddTempPosition(i, j);
                 }
             }
 
@@ -190,7 +190,7 @@ public class Question : MonoBehaviour
         {
             for (int i = startX, j = startY; i <= endX && j >= endY; i++, j--)
             {
-                ChangeText(i, j);
+                AddTempPosition(i, j);
             }
 
 
@@ -199,42 +199,42 @@ public class Question : MonoBehaviour
         {
             for (int i = startX, j = startY; i <= endX && j <= endY; i++, j++)
             {
-                ChangeText(i, j);
+                AddTempPosition(i, j);
             }
 
         }
-        Vector2 outPOXstart;
+        Vector2 startPoint;
         // Converts each end cell's world position into canvas-local space so the line matches the
         // letters at any resolution.
-        RectTransformUtility.ScreenPointToLocalPointInRectangle(cvs.transform as RectTransform, textChar[startX, startY].transform.position, cvs.GetComponent<Camera>(), out outPOXstart);
-        Vector2 ScreenPoxend;
-        RectTransformUtility.ScreenPointToLocalPointInRectangle(cvs.transform as RectTransform, textChar[endX, endY].transform.position, cvs.GetComponent<Camera>(), out ScreenPoxend);
-        Questionbg.instance.DrawLine(outPOXstart, ScreenPoxend);
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(cvs.transform as RectTransform, textChar[startX, startY].transform.position, cvs.GetComponent<Camera>(), out startPoint);
+        Vector2 endPoint;
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(cvs.transform as RectTransform, textChar[endX, endY].transform.position, cvs.GetComponent<Camera>(), out endPoint);
+        Questionbg.instance.DrawLine(startPoint, endPoint);
     }
 
     public void DoHitAnim(int startX, int startY, int endX, int endY, int type) {
-        Vector2 outPOXstart;
-        RectTransformUtility.ScreenPointToLocalPointInRectangle(cvs.transform as RectTransform, textChar[startX, startY].transform.position, cvs.GetComponent<Camera>(), out outPOXstart);
-        Vector2 ScreenPoxend;
-        RectTransformUtility.ScreenPointToLocalPointInRectangle(cvs.transform as RectTransform, textChar[endX, endY].transform.position, cvs.GetComponent<Camera>(), out ScreenPoxend);
-        Hint.instance.DoHint(outPOXstart, ScreenPoxend, type);
+        Vector2 startPoint;
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(cvs.transform as RectTransform, textChar[startX, startY].transform.position, cvs.GetComponent<Camera>(), out startPoint);
+        Vector2 endPoint;
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(cvs.transform as RectTransform, textChar[endX, endY].transform.position, cvs.GetComponent<Camera>(), out endPoint);
+        Hint.instance.DoHint(startPoint, endPoint, type);
     }
 
-	private void ChangeText(int i, int j)
+	private void AddTempPosition(int i, int j)
 	{
-        tempsPostions.Add(new Vector2(i, j));
+        tempPositions.Add(new Vector2(i, j));
 	}
 
     /// <summary>
-    /// Found cells are added to answerPostions and kept until the next Load, so a finished word
+    /// Found cells are added to answerPositions and kept until the next Load, so a finished word
     /// stays highlighted after resets.
     /// </summary>
-    internal void AnswerSucess()
+    internal void AnswerSuccess()
     {
         //保存当前
-        answerPostions.AddRange(tempsPostions);
+        answerPositions.AddRange(tempPositions);
 
-        tempsPostions.Clear();
+        tempPositions.Clear();
 
     }
     /// <summary>
@@ -249,7 +249,7 @@ public class Question : MonoBehaviour
             text.color = Color.black;
         }
         //重置选中
-        foreach (var item in answerPostions)
+        foreach (var item in answerPositions)
         {
             textChar[(int)item.x,(int)item.y].color = Color.white;
         }

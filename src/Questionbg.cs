@@ -23,7 +23,7 @@ public class Questionbg : MonoBehaviour
     bool pointerDown;
 
 
-    Vector2 startPostion;
+    Vector2 startPosition;
 
     int startX;
     int startY;
@@ -82,12 +82,12 @@ public class Questionbg : MonoBehaviour
     /// <summary>
     /// The number of words found so far; it is also the index of the line used for the next drag.
     /// </summary>
-    public int GetAnserNumber()
+    public int GetAnswerNumber()
     {
         return answerNumbers;
     }
 
-    internal void SetAnserNumber(int number)
+    internal void SetAnswerNumber(int number)
     {
         answerNumbers = number;
     }
@@ -107,7 +107,7 @@ public class Questionbg : MonoBehaviour
     void OnPointerDown(PointerEventData eventData, GameObject obj)
     {
         pointerDown = true;
-        startPostion = eventData.pressPosition;
+        startPosition = eventData.pressPosition;
 
     }
     /// <summary>
@@ -120,16 +120,16 @@ public class Questionbg : MonoBehaviour
         {
             var cellSize = question.GetComponent<GridLayoutGroup>().cellSize;
             var lastidx = gameLevel.map.Length - 1;
-            Vector2 outPOXstart = new Vector2();
-            Vector2 ScreenPox = new Vector2();
-            RectTransformUtility.ScreenPointToLocalPointInRectangle(this.gameObject.GetComponent<RectTransform>(), startPostion, camera, out outPOXstart);
-            RectTransformUtility.ScreenPointToLocalPointInRectangle(this.gameObject.GetComponent<RectTransform>(), eventData.position, camera, out ScreenPox);
+            Vector2 startPoint = new Vector2();
+            Vector2 endPoint = new Vector2();
+            RectTransformUtility.ScreenPointToLocalPointInRectangle(this.gameObject.GetComponent<RectTransform>(), startPosition, camera, out startPoint);
+            RectTransformUtility.ScreenPointToLocalPointInRectangle(this.gameObject.GetComponent<RectTransform>(), eventData.position, camera, out endPoint);
             // Shifting by 5.5 cells moves the origin from the centre of an 11-cell grid to its
             // corner. The Y axis also uses cellSize.x, so cells are taken to be square.
-            var touchedstartX = outPOXstart.x + 5.5f * cellSize.x;
-            var touchedstartY = outPOXstart.y + 5.5f * cellSize.x;
-            var touchedendX = ScreenPox.x + 5.5f * cellSize.x;
-            var touchedendY = ScreenPox.y + 5.5f * cellSize.x;
+            var touchedstartX = startPoint.x + 5.5f * cellSize.x;
+            var touchedstartY = startPoint.y + 5.5f * cellSize.x;
+            var touchedendX = endPoint.x + 5.5f * cellSize.x;
+            var touchedendY = endPoint.y + 5.5f * cellSize.x;
 
             // Snaps the minor axis. If it moved at least half as far as the major axis, it is set
             // equal to the major one (diagonal); otherwise it is flattened (straight). Example:
@@ -436,8 +436,8 @@ public class Questionbg : MonoBehaviour
         var sizeDelta = this.gameObject.GetComponent<RectTransform>().sizeDelta;
 
         var tempRtf = this.gameObject.GetComponent<RectTransform>();
-        var line = lines[GetAnserNumber()].GetComponent<LineRenderer>();
-        line.material.color = GetColor(GetAnserNumber());
+        var line = lines[GetAnswerNumber()].GetComponent<LineRenderer>();
+        line.material.color = GetColor(GetAnswerNumber());
         line.positionCount = 2;
         // Moves Y from canvas space into this rect's local space by removing half its height and
         // its bottom offset; X is taken as is.
@@ -466,7 +466,7 @@ public class Questionbg : MonoBehaviour
                 {
                     if (!Answer.instance.IsAnswered(index))
                     {
-                        Question.instance.AnswerSucess();
+                        Question.instance.AnswerSuccess();
                         Answer.instance.AnswerTheQuestion(index);
                         pointerDown = false;
                         AnimText.instance.DoAnimtion();
@@ -487,9 +487,9 @@ public class Questionbg : MonoBehaviour
                 index++;
             }
         }
-        // With every word found, GetAnserNumber equals the line count, so this index would be past
+        // With every word found, GetAnswerNumber equals the line count, so this index would be past
         // the end of lines.
-        LineRenderer line = lines[GetAnserNumber()]
+        LineRenderer line = lines[GetAnswerNumber()]
                 .GetComponent<LineRenderer>();
         line.positionCount = 0;
         pointerDown = false;

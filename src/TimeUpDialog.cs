@@ -65,7 +65,7 @@ public class TimeUpDialog : Dialog
 			if (!instance.isReward)
 			{
 				EndlessController.instance.addTime(30);
-				EndlessController.instance.setChectTimer();
+				EndlessController.instance.setCheckTimer();
 				AdController.instance.setAddTimeCallBack(null);
 				instance.isReward = true;
 			}

@@ -18,10 +18,10 @@ namespace Bravivio
 
             // A pick found among recent levels moves above that range; with ten recent levels and
             // a match at index 2, the level becomes 71.
-            var jindex = lastLevels.ToList().IndexOf(GameState.level);
-            if (jindex != -1)
+            var index = lastLevels.ToList().IndexOf(GameState.level);
+            if (index != -1)
             {
-                GameState.level = 79 - lastLevels.Count + jindex;
+                GameState.level = 79 - lastLevels.Count + index;
             }
 
 			// Dropping oldest entries first keeps the stored list at ten or fewer after the new
