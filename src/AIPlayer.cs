@@ -18,7 +18,7 @@ public class AIPlayer : MonoBehaviour
     private void Start()
     {
         //产生等级
-        level = CreatLevel();
+        level = CreateLevel();
 
         //拷贝所有回答
         answers.AddRange(ClientManager.Instance.gameLevel.Answers.Values);
@@ -90,7 +90,7 @@ public class AIPlayer : MonoBehaviour
     ///随机产生一个等级
     /// </summary>
     /// <returns></returns>
-    private int CreatLevel()
+    private int CreateLevel()
     {
 
         // 0–9 gives 20% level 1, 20% level 2 and 60% level 3.
@@ -125,7 +125,7 @@ public class AIPlayer : MonoBehaviour
     /// 回答已经全部完成
     /// </summary>
     /// <returns></returns>
-    internal bool IsAnswerFinsh()
+    internal bool IsAnswerFinish()
     {
         return answers.Count == 0;
     }
@@ -143,7 +143,7 @@ public class AIPlayer : MonoBehaviour
     /// <summary>
     /// 挑战代请求回调
     /// </summary>
-    internal void OnrequestReMatch()
+    internal void OnRequestReMatch()
     {
         // Dividing by 10.0f keeps the fraction, giving a 0.3–1.4 s delay; integer division would
         // drop it.

@@ -97,12 +97,12 @@ public static class CUtils
     }
 
     // The unlock string last taken from the server.
-    public static string GetServerUnloce()
+    public static string GetServerUnlock()
     {
         return CPlayerPrefs.GetString("server_unlock", "");
     }
 
-    public static void SaveServerUnloce(string unlock)
+    public static void SaveServerUnlock(string unlock)
     {
         CPlayerPrefs.SetString("server_unlock", unlock);
     }
@@ -201,7 +201,7 @@ public static class CUtils
         BuildUtil.GetInstance().SetInstallTime(today);
     }
 
-    public static bool IsGameInitialzied()
+    public static bool IsGameInitialized()
     {
         return CPlayerPrefs.GetInt("game_initialized", 0) == 1;
     }

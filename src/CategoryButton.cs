@@ -6,7 +6,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Category tile. An unlocked category opens the mode dialog. A locked one opens the unlock dialog
-/// and unlocks only when that dialog invokes NativeAdDidLoad.
+/// and unlocks only when that dialog invokes UnlockConfirmed.
 /// </summary>
 public class CategoryButton : MonoBehaviour {
     public string name;
@@ -51,7 +51,7 @@ public class CategoryButton : MonoBehaviour {
             DialogController.instance.ShowDialog(DialogType.UnlockCatagory, DialogShow.REPLACE_CURRENT);
             // Assigning the callback replaces any earlier one, so only the most recently clicked
             // tile gets unlocked.
-            UnLocakDialog.instance.NativeAdDidLoad = () => {
+            UnLocakDialog.instance.UnlockConfirmed = () => {
                 StatisticAnalysis.LogEvent(StatisticAnalysisConfig.UNLOCK_CATEGORY, "type", GameState.category);
 
                 icon.sprite = CUtils.GetSprite(categoryData.icon);

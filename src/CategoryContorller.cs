@@ -30,10 +30,10 @@ public class CategoryContorller : BaseController
 		{
 			catagoryList = loadedData;
 		}else 
-			if(!string.IsNullOrEmpty(CUtils.GetServerUnloce())){//Cap nhap true neu co gia tri tu sever
+			if(!string.IsNullOrEmpty(CUtils.GetServerUnlock())){//Cap nhap true neu co gia tri tu sever
 				// Server unlock values override the defaults once, then get saved so later runs
 				// read the file.
-				catagoryList = PlayerUtil.GetCatagoryList(catagoryList,CUtils.GetServerUnloce());
+				catagoryList = PlayerUtil.GetCatagoryList(catagoryList,CUtils.GetServerUnlock());
 				saveData();
 			}else {
 				// With no file and no server value, the inspector-assigned list becomes the first

@@ -10,7 +10,7 @@ public class ClientManager : NetClient
 
     //AI
     [HideInInspector]
-    public const string AIPLEAR_NAME = "AIPlayer";
+    public const string AI_PLAYER_NAME = "AIPlayer";
     public static ClientManager Instance;
 
     public GameSearchLevel gameLevel;
@@ -20,7 +20,7 @@ public class ClientManager : NetClient
 
     public int MatchResultMode = 1;
     public AIPlayer aiPlayer;
-    private Action<int> OnMatchSucess;
+    private Action<int> onMatchSuccess;
     private MatchQuestionbg matchQuestionbg;
 
     private void Awake()
@@ -29,14 +29,14 @@ public class ClientManager : NetClient
         AddRPCDelegate(this);
     }
 
-    internal void CreatAIPlayer()
+    internal void CreateAIPlayer()
     {
-        PlayerUtil.rivalName = AIPLEAR_NAME;
+        PlayerUtil.rivalName = AI_PLAYER_NAME;
         PlayerUtil.rivalType = "AI";
 
 
         // Any existing AI is removed first so only one AIPlayer child exists.
-        DestoryAIPlayer();
+        DestroyAIPlayer();
         List<CategoryData> dataList = CategoryContorller.loadData();
 
         // Used when category data fails to load; otherwise a random category is chosen and its
@@ -47,12 +47,12 @@ public class ClientManager : NetClient
             category = dataList[UnityEngine.Random.Range(0, dataList.Count)].name;
         }
         gameLevel = Utils.Load(category, 0);
-        aiPlayer = new GameObject(AIPLEAR_NAME).AddComponent<AIPlayer>();
+        aiPlayer = new GameObject(AI_PLAYER_NAME).AddComponent<AIPlayer>();
 
-        aiPlayer.transform.SetParent(gameObject.transform); ;
+        aiPlayer.transform.SetParent(gameObject.transform);
     }
 
-    internal void DestoryAIPlayer()
+    internal void DestroyAIPlayer()
     {
         if (aiPlayer != null)
         {
@@ -62,9 +62,9 @@ public class ClientManager : NetClient
 
     }
 
-    public void gameStart(Action<int> OnMatchSucess)
+    public void gameStart(Action<int> onMatchSuccess)
     {
-        this.OnMatchSucess = OnMatchSucess;
+        this.onMatchSuccess = onMatchSuccess;
         // The previous connection is closed so each search starts on a fresh connection.
         Close();
         Connect((connected) =>
@@ -78,7 +78,7 @@ public class ClientManager : NetClient
             {
                 // Code 1 tells the caller matching failed, which lets it fall back to the computer
                 // opponent; 0 means a real opponent was found.
-                OnMatchSucess(1);
+                onMatchSuccess(1);
             }
         });
     }
@@ -87,7 +87,7 @@ public class ClientManager : NetClient
     {
         if (aiPlayer != null)
         {
-            DestoryAIPlayer();
+            DestroyAIPlayer();
         }
         Send("exitGame", playerSessionId);
     }
@@ -101,7 +101,7 @@ public class ClientManager : NetClient
     {
         if (aiPlayer != null)
         {
-            DestoryAIPlayer();
+            DestroyAIPlayer();
         }
         if (MatchGameReultController.instance != null)
         {
@@ -110,13 +110,13 @@ public class ClientManager : NetClient
     }
 
     [RPCFun]
-    public void matchSuccess(string json, string componentPlayerId, string conponentPlayerName)
+    public void matchSuccess(string json, string rivalId, string rivalName)
     {
         Debug.Log("mathSuccess....json:" + json);
-        PlayerUtil.rivalId = componentPlayerId;
-        PlayerUtil.rivalName = conponentPlayerName;
+        PlayerUtil.rivalId = rivalId;
+        PlayerUtil.rivalName = rivalName;
         gameLevel = CUtils.parseGameLevel(json);
-        OnMatchSucess(0);
+        onMatchSuccess(0);
     }
 
     public void sendDrawLine(string answer, int startX, int startY, int endX, int endY)
@@ -144,7 +144,7 @@ public class ClientManager : NetClient
         }
         // Against the AI the game ends locally once every answer is found; the player wins when
         // the AI did not.
-        if (aiPlayer != null && aiPlayer.IsAnswerFinsh())
+        if (aiPlayer != null && aiPlayer.IsAnswerFinish())
         {
             if (MatchController.instance != null)
             {
@@ -181,7 +181,7 @@ public class ClientManager : NetClient
     public void OponentExit()
     {
         Debug.Log("OponentExit....");
-        DestoryAIPlayer();
+        DestroyAIPlayer();
         if (MatchController.instance != null)
         {
             // Mode 3 marks a win because the rival left; mode 4 below marks a loss by disconnect.
@@ -208,7 +208,7 @@ public class ClientManager : NetClient
         {
             StatisticAnalysis.LogEvent(StatisticAnalysisConfig.MATCH_END_OF_AI_HALFWAY, "Result", "Disconnected");
         }
-        DestoryAIPlayer();
+        DestroyAIPlayer();
         if (MatchController.instance != null)
         {
             MatchResultMode = 4;
@@ -225,7 +225,7 @@ public class ClientManager : NetClient
     public void MatchFail()
     {
         Close();
-        OnMatchSucess(1);
+        onMatchSuccess(1);
     }
 
     public void requestReMatch()
@@ -236,7 +236,7 @@ public class ClientManager : NetClient
         }
         else
         {
-            aiPlayer.OnrequestReMatch();
+            aiPlayer.OnRequestReMatch();
         }
     }
 
@@ -245,7 +245,7 @@ public class ClientManager : NetClient
     {
         if (MatchGameReultController.instance != null)
         {
-            MatchGameReultController.instance.RequestReMathcInvite();
+            MatchGameReultController.instance.RequestReMatchInvite();
         }
     }
 
@@ -259,8 +259,8 @@ public class ClientManager : NetClient
         {
             // Accepting a rematch with the AI builds a new AI, so a new random category is chosen,
             // and loads the match scene after one second.
-            DestoryAIPlayer();
-            CreatAIPlayer();
+            DestroyAIPlayer();
+            CreateAIPlayer();
             Timer.Schedule(this, 1f, () =>
             {
                 CUtils.LoadScene(4, false);
@@ -292,7 +292,7 @@ public class ClientManager : NetClient
         }
         else
         {
-            DestoryAIPlayer();
+            DestroyAIPlayer();
             // Declining against the AI runs the same path as a server-sent self-decline.
             declineReplay(true);
         }
@@ -306,7 +306,7 @@ public class ClientManager : NetClient
         // already removed it.
         if (!isSelf)
         {
-            DestoryAIPlayer();
+            DestroyAIPlayer();
         }
         if (MatchGameReultController.instance != null)
         {

@@ -11,7 +11,7 @@ public class DialogOverlay : MonoBehaviour
     private Image overlay = null;
     void Awake()
     {
-        overlay = GetComponent<Image>(); ;
+        overlay = GetComponent<Image>();
     }
     // Use this for initialization
     void Start()

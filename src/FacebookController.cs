@@ -64,7 +64,7 @@ public class FacebookController : MonoBehaviour
 
     public void LoadUserIdAndName(Action<string, string> callback)
     {
-        callback(CUtils.GetUserId(), (string)PlayerUtil.GetUserName());
+        callback(CUtils.GetUserId(), PlayerUtil.GetUserName());
     }
 
     public void LoadUserIcon(Action<Texture> callback)

@@ -23,7 +23,7 @@ public class FirstSceneController : MonoBehaviour {
 
         // Only the first launch sets the init flag and install time, so later launches keep the
         // original install time.
-        if (!CUtils.IsGameInitialzied())
+        if (!CUtils.IsGameInitialized())
         {
             CUtils.SetInitGame();
 

@@ -47,7 +47,7 @@ public class MatchController : BaseController
                 {
 
                     // The AI rival has no profile to fetch, so its fixed name is written directly.
-                    if ("AIPlayer".Equals(PlayerUtil.rivalName))
+                    if (ClientManager.AI_PLAYER_NAME.Equals(PlayerUtil.rivalName))
                     {
                         OnUserIdAndNameLoadedById(PlayerUtil.rivalName);
                     }
@@ -66,8 +66,6 @@ public class MatchController : BaseController
         Answer.instance.Load(gameLevel);
         matchQuestion.Load(gameLevel);
         matchQuestionBg.Load(gameLevel);
-
-        Transform header = this.header.GetComponent<RectTransform>().Find("CountDown");
     }
     private void OnUserIconLoaded(Texture texture)
     {

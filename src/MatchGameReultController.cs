@@ -41,7 +41,7 @@ public class MatchGameReultController : BaseController
             if (BuildUtil.GetInstance().GetTestMode())
             {
 
-                if ("AIPlayer".Equals(PlayerUtil.rivalName))
+                if (ClientManager.AI_PLAYER_NAME.Equals(PlayerUtil.rivalName))
                 {
                     OnUserIdAndNameLoadedById(PlayerUtil.rivalName);
                 }
@@ -156,7 +156,7 @@ public class MatchGameReultController : BaseController
     /// <summary>
     /// Shown when the rival asks for a rematch: Bottom1 offers accept or decline.
     /// </summary>
-    public void RequestReMathcInvite()
+    public void RequestReMatchInvite()
     {
         WartingRegion.SetActive(false);
         Bottom1.SetActive(true);

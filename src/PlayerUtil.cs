@@ -130,7 +130,7 @@ public class PlayerUtil
         return id;
     }
 
-    internal static object GetUserName()
+    internal static string GetUserName()
     {
         string name = CUtils.GetUserName();
         if (string.IsNullOrEmpty(name))

@@ -22,41 +22,41 @@ public class SaveConflictDialog : Dialog
     protected override void Start()
     {
         base.Start();
-        ShowExtitingData();
+        ShowExistingData();
         ShowNewData();
     }
 
     /// <summary>
     /// 展示存到服务器的数据
     /// </summary>
-    private void ShowExtitingData()
+    private void ShowExistingData()
     {
         JSONNode parameterObj = JSON.Parse(PlayerUtil.playerData);
 
         // int.Parse throws if a field is missing or is not an integer string.
         int coin = int.Parse(parameterObj["coin_count"]);
         int victory = int.Parse(parameterObj["victory_count"]);
-        int fali = int.Parse(parameterObj["fail_count"]);
+        int fail = int.Parse(parameterObj["fail_count"]);
         // Counts the comma-separated entries: "a,b,c" gives 3.
         int unlockCount = parameterObj["unlock_count"].ToString().Split(',').Length;
 
         exitingData.transform.Find("Panel").transform.Find("Text").GetComponent<Text>().text = "" + coin;
         exitingData.transform.Find("Panel (1)").transform.Find("Text").GetComponent<Text>().text = "" + unlockCount;
         exitingData.transform.Find("Panel (2)").transform.Find("Text").GetComponent<Text>().text = "" + victory;
-        exitingData.transform.Find("Panel (3)").transform.Find("Text").GetComponent<Text>().text = "" + fali;
+        exitingData.transform.Find("Panel (3)").transform.Find("Text").GetComponent<Text>().text = "" + fail;
     }
 
     private void ShowNewData()
     {
         int coin = CurrencyController.GetBalance();
         int victory = CUtils.GetVictoryCount();
-        int fali = CUtils.GetFailCount();
+        int fail = CUtils.GetFailCount();
         int unlockCount = CategoryContorller.LoadUnlockCategoryString().Split(',').Length;
 
         newData.transform.Find("Panel").transform.Find("Text").GetComponent<Text>().text = "" + coin;
         newData.transform.Find("Panel (1)").transform.Find("Text").GetComponent<Text>().text = "" + unlockCount;
         newData.transform.Find("Panel (2)").transform.Find("Text").GetComponent<Text>().text = "" + victory;
-        newData.transform.Find("Panel (3)").transform.Find("Text").GetComponent<Text>().text = "" + fali;
+        newData.transform.Find("Panel (3)").transform.Find("Text").GetComponent<Text>().text = "" + fail;
     }
 
     /// <summary>
@@ -74,23 +74,23 @@ public class SaveConflictDialog : Dialog
             // The server values overwrite the local counters, the balance and the unlocks.
             int coin = int.Parse(parameterObj["coin_count"]);
             int victory = int.Parse(parameterObj["victory_count"]);
-            int fali = int.Parse(parameterObj["fail_count"]);
+            int fail = int.Parse(parameterObj["fail_count"]);
             // Only this choice reads streak. The comparison panels do not show it.
             int streak = int.Parse(parameterObj["streak"]);
-            var ss = parameterObj["unlock_count"].ToString();
-            string[] lockCategory = ss.Split(',');
+            var unlockString = parameterObj["unlock_count"].ToString();
+            string[] lockCategory = unlockString.Split(',');
 
             //更新本地记录的主界面数据
             CUtils.SetVictoryCount(victory);
             CUtils.SetStreakCount(streak);
-            CUtils.SetFailCount(fali);
+            CUtils.SetFailCount(fail);
             CurrencyController.SetBalance(coin);
 
             //更新本地记录解锁的category
             List<CategoryData> catagoryList = CategoryContorller.loadData();
             if (catagoryList != null)
             {
-                catagoryList = PlayerUtil.GetCatagoryList(catagoryList, ss);
+                catagoryList = PlayerUtil.GetCatagoryList(catagoryList, unlockString);
                 BinaryFormatter bf = new BinaryFormatter();
                 // File.Create replaces any existing catagory.dat.
                 FileStream file = File.Create(Application.persistentDataPath + "/catagory.dat");
@@ -102,7 +102,7 @@ public class SaveConflictDialog : Dialog
                 // split into 4 entries.
                 if (lockCategory.Length != 4)
                 {
-                    CUtils.SaveServerUnloce(ss);
+                    CUtils.SaveServerUnlock(unlockString);
                 }
             }
         }

@@ -8,10 +8,10 @@ public class UnLocakDialog : Dialog
 	public static UnLocakDialog instance = null;
     public GameObject Content;
     private CategoryData categoryData;
-    private FBNativeAdBridgeCallback nativeAdDidLoad;
+    private FBNativeAdBridgeCallback unlockConfirmed;
 
     public delegate void FBNativeAdBridgeCallback();
-    public FBNativeAdBridgeCallback NativeAdDidLoad { set { nativeAdDidLoad = value; } internal get { return nativeAdDidLoad; } }
+    public FBNativeAdBridgeCallback UnlockConfirmed { set { unlockConfirmed = value; } internal get { return unlockConfirmed; } }
     protected override void Awake()
 	{
 		base.Awake ();
@@ -49,7 +49,7 @@ public class UnLocakDialog : Dialog
     {
         Sound.instance.PlayButton(Sound.Button.Default);
         Close();
-        // Runs after Close; NativeAdDidLoad must be assigned first, or invoking it throws.
-        NativeAdDidLoad();
+        // Runs after Close; UnlockConfirmed must be assigned first, or invoking it throws.
+        UnlockConfirmed();
     }
 }

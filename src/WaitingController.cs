@@ -14,8 +14,8 @@ public class WaitingController : BaseController
 
     public GameObject userMatch, matchDescibe, matchInfo;
     private string ticketId;
-    private bool isMatchSucess;
-    private bool checkMarch;
+    private bool isMatchSuccess;
+    private bool checkMatch;
     private DateTime startMatchTime;
     private float checkTimer;
     private bool outAnimTime;
@@ -36,9 +36,9 @@ public class WaitingController : BaseController
         // Range(int, int) excludes its upper bound, so the limit is a whole number of seconds from
         // 20 to 29.
         this.checkTimer = UnityEngine.Random.Range(10, 20) + 10;
-        isMatchSucess = false;
+        isMatchSuccess = false;
         // Any AI player left from an earlier match is removed before searching.
-        ClientManager.Instance.DestoryAIPlayer();
+        ClientManager.Instance.DestroyAIPlayer();
         StartMatchmaking();
         FacebookController.instance.LoadUserIcon(this.OnUserIconLoaded);
         FacebookController.instance.LoadUserIdAndName(this.OnUserIdAndNameLoaded);
@@ -108,7 +108,7 @@ public class WaitingController : BaseController
         Debug.Log(result);
         JSONNode json = JSON.Parse(result);
         // The ticket id is kept so that the timeout branch and OnDestroy can stop this ticket.
-        this.ticketId = (string)json["data"]["MatchmakingTicket"]["TicketId"];
+        this.ticketId = json["data"]["MatchmakingTicket"]["TicketId"];
         // A ticket that comes after the screen was left is stopped at once.
         if (this == null)
         {
@@ -117,7 +117,7 @@ public class WaitingController : BaseController
         }
         // OnDestroy clears this flag, so a poll reply that arrives after the scene is gone does
         // not send another poll.
-        checkMarch = true;
+        checkMatch = true;
         NetWorkHallManager.Instance.CheckMatchmaking(this.ticketId, OnCheckResult);
     }
 
@@ -126,19 +126,19 @@ public class WaitingController : BaseController
         Debug.Log(result);
         JSONNode json = JSON.Parse(result);
         // Only the first ticket in the list is read.
-        string status = (string)json["data"]["TicketList"][0]["Status"];
+        string status = json["data"]["TicketList"][0]["Status"];
         if ("COMPLETED".Equals(status))
         {
-            ClientManager.Instance.host = (string)json["data"]["TicketList"][0]["GameSessionConnectionInfo"]["IpAddress"];
-            ClientManager.Instance.port = int.Parse((string)json["data"]["TicketList"][0]["GameSessionConnectionInfo"]["Port"]);
-            ClientManager.Instance.playerSessionId = (string)json["data"]["TicketList"][0]["GameSessionConnectionInfo"]["MatchedPlayerSessions"][0]["PlayerSessionId"];
-            ClientManager.Instance.gameSessionId = (string)json["data"]["TicketList"][0]["GameSessionConnectionInfo"]["GameSessionArn"];
-            // gameStart reports through OnMatchSucess, where 0 means success.
-            ClientManager.Instance.gameStart(this.OnMatchSucess);
+            ClientManager.Instance.host = json["data"]["TicketList"][0]["GameSessionConnectionInfo"]["IpAddress"];
+            ClientManager.Instance.port = int.Parse(json["data"]["TicketList"][0]["GameSessionConnectionInfo"]["Port"]);
+            ClientManager.Instance.playerSessionId = json["data"]["TicketList"][0]["GameSessionConnectionInfo"]["MatchedPlayerSessions"][0]["PlayerSessionId"];
+            ClientManager.Instance.gameSessionId = json["data"]["TicketList"][0]["GameSessionConnectionInfo"]["GameSessionArn"];
+            // gameStart reports through OnMatchSuccess, where 0 means success.
+            ClientManager.Instance.gameStart(this.OnMatchSuccess);
         }
         else
         {
-            if (checkMarch)
+            if (checkMatch)
             {
                 // The next poll is sent as soon as each reply arrives. Example: checkTimer 25 and
                 // 25.3 s elapsed stops the ticket and falls back with code 2.
@@ -149,7 +149,7 @@ public class WaitingController : BaseController
                 else
                 {
                     NetWorkHallManager.Instance.StopMatchmaking(this.ticketId);
-                    this.OnMatchSucess(2);
+                    this.OnMatchSuccess(2);
                 }
             }
         }
@@ -198,18 +198,18 @@ public class WaitingController : BaseController
     /// Codes: 0 is an online opponent, 2 is a timeout, and any other value is a failure. Every path
     /// loads scene 4 after 4 s and logs the result once.
     /// </summary>
-    private void OnMatchSucess(int sucess)
+    private void OnMatchSuccess(int code)
     {
-        string MatchResult = "Failure";
+        string matchResult = "Failure";
         // "-1" is the time reported for every result other than success.
         string time = "-1";
         matchDescibe.GetComponent<Text>().text = "Opponent Found!";
         matchDescibe.GetComponent<Typewriter>().Stop();
         Animator animator = this.userMatch.GetComponent<Animator>();
         animator.SetTrigger("doRivalInfo");
-        if (sucess == 0)
+        if (code == 0)
         {
-            MatchResult = "Success";
+            matchResult = "Success";
             time = ((float)(DateTime.Now - startMatchTime).TotalSeconds).ToString();
             // A rivalId starting with "fb" marks a Facebook rival whose name and icon are then
             // loaded.
@@ -220,17 +220,17 @@ public class WaitingController : BaseController
                 FacebookController.instance.LoadUserIdAndNameById(OnUserIdAndNameLoadedById);
             }
             // This flag keeps OnDestroy from stopping the ticket that produced the session.
-            isMatchSucess = true;
+            isMatchSuccess = true;
         }
         else
         {
-            if (sucess == 2)
+            if (code == 2)
             {
-                MatchResult = "TimeUp";
+                matchResult = "TimeUp";
             }
             // Every non-zero code falls back to a computer opponent.
-            ClientManager.Instance.CreatAIPlayer();
-            if (BuildUtil.GetInstance().GetTestMode() && "AIPlayer".Equals(PlayerUtil.rivalName))
+            ClientManager.Instance.CreateAIPlayer();
+            if (BuildUtil.GetInstance().GetTestMode() && ClientManager.AI_PLAYER_NAME.Equals(PlayerUtil.rivalName))
             {
                 OnUserIdAndNameLoadedById(PlayerUtil.rivalName);
             }
@@ -239,7 +239,7 @@ public class WaitingController : BaseController
         {
             CUtils.LoadScene(4);
         });
-        StatisticAnalysis.QuickMatchSuccessResult(PlayerUtil.rivalType, MatchResult, time);
+        StatisticAnalysis.QuickMatchSuccessResult(PlayerUtil.rivalType, matchResult, time);
     }
 
     void OnUserIdAndNameLoadedById(string name)
@@ -263,10 +263,10 @@ public class WaitingController : BaseController
 
     void OnDestroy()
     {
-        checkMarch = false;
+        checkMatch = false;
 
         // Leaving before success stops the outstanding ticket, including the back-button path.
-        if (!isMatchSucess && ticketId != null)
+        if (!isMatchSuccess && ticketId != null)
         {
             NetWorkHallManager.Instance.StopMatchmaking(ticketId);
         }

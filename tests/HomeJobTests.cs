@@ -28,7 +28,7 @@ public class HomeJobTests : GameTest
         Assert.Contains("Balance: 100\n", look);
         Assert.Contains("Free coins", look);
         Assert.DoesNotContain("Dialogs:", look);
-        Assert.True(CUtils.IsGameInitialzied());
+        Assert.True(CUtils.IsGameInitialized());
         Assert.Equal(Today, CUtils.GetInstallTimeInDays());
         Assert.StartsWith("guest", PlayerUtil.GetUserId());
     }
@@ -81,7 +81,7 @@ public class HomeJobTests : GameTest
     public void Job04_CategoriesListedUnlockedFirstAndEscapeGoesHome()
     {
         Boot();
-        CUtils.SaveServerUnloce("2");
+        CUtils.SaveServerUnlock("2");
         Click("Play");
         Assert.Matches("Name: FRUITS\n.*Name: ANIMALS\n.*Lock: Locked\n", Look());
         EngineHost.KeyDown(KeyCode.Escape);
