@@ -47,8 +47,8 @@ public class AdRewardDialog : Dialog
 		if (tag)
 		{
 			tag = false;
-			Transform rubyBalanc = GameObject.FindWithTag("RubyBalance").transform;
-			Transform rubyBalance = rubyBalanc.Find("Ruby").transform;
+			Transform balance = GameObject.FindWithTag("RubyBalance").transform;
+			Transform rubyBalance = balance.Find("Ruby").transform;
 			Vector3 middlePoint = CUtils.GetMiddlePoint(claimTr.position, rubyBalance.position, -0.4f);
 			Vector3[] waypoints = new Vector3[3]
 			{
@@ -70,13 +70,13 @@ public class AdRewardDialog : Dialog
 				{
 					iTween.MoveTo(gameObj, iTween.Hash("path", waypoints, "speed", 20, "oncomplete", "OnMoveComplete", "oncompleteparams", rewardNum / 5 + rewardNum % 5));
 					lastNum -= rewardNum / 5 + rewardNum % 5;
-					CoinCount.GetComponent<Text>().text = "+" + lastNum;
+					CoinCount.text = "+" + lastNum;
 				}
 				else
 				{
 					iTween.MoveTo(gameObj, iTween.Hash("path", waypoints, "speed", 20, "oncomplete", "OnMoveComplete", "oncompleteparams", rewardNum / 5));
 					lastNum -= rewardNum / 5;
-					CoinCount.GetComponent<Text>().text = "+" + lastNum;
+					CoinCount.text = "+" + lastNum;
 				}
 				iTween.ScaleTo(gameObj, iTween.Hash("scale", 0.2f * Vector3.one, "time", 0.5f));
 				yield return new WaitForSeconds(0.1f);

@@ -61,7 +61,7 @@ public class DailyRewardEvent : MonoBehaviour {
 
         for (int i = 0; i < 5; i++)
         {
-			GameObject gameObj = (GameObject)Instantiate(this.RubyFly);
+			GameObject gameObj = Instantiate(this.RubyFly);
 			gameObj.SetActive(true);
 			gameObj.transform.position = waypoints[0];
 			gameObj.transform.localScale = 0.3f * Vector3.one;

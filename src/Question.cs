@@ -63,7 +63,7 @@ public class Question : MonoBehaviour
                 }
                 else
                 {
-                    obj = GameObject.Instantiate(prefabText) as Text;
+                    obj = GameObject.Instantiate(prefabText);
                     obj.GetComponent<RectTransform>().SetParent(this.gameObject.GetComponent<RectTransform>(), false);
                     obj.color = new Color(1,1,1,0);
                 }

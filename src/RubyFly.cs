@@ -7,14 +7,14 @@ public class RubyFly : MonoBehaviour
     /// <summary>
     /// 飞行结束
     /// </summary>
-    public void OnMoveComplete(int ballcance)
+    public void OnMoveComplete(int coins)
     {
         iTween.ScaleTo(this.gameObject, Vector3.zero, 0.15f);
         Destroy(this.gameObject, 0.2f);
-        if (ballcance > 0)
+        if (coins > 0)
         {
-            CurrencyController.CreditBalance(ballcance);
+            CurrencyController.CreditBalance(coins);
         }
-        Debug.Log("OnMoveComplete..." + ballcance);
+        Debug.Log("OnMoveComplete..." + coins);
     }
 }

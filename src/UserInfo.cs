@@ -34,7 +34,7 @@ public class UserInfo : MonoBehaviour
         {
             // Converted to a readable Texture2D first. The sprite covers the whole texture with
             // its pivot at the bottom-left corner.
-            icon.GetComponent<CircleImage>().sprite = Sprite.Create(PlayerUtil.Texture2Texture2D(texture), new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0));
+            icon.sprite = Sprite.Create(PlayerUtil.Texture2Texture2D(texture), new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0));
          }
     }
 }
