@@ -13,16 +13,16 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 11-15 of the design against the servers on free loopback ports; a second player, where one is
+// Online play against the servers on free loopback ports; a second player, where one is
 // needed, is this test speaking the hall's HTTP and the game server's protocol.
-public class OnlineJobTests : GameTest, IDisposable
+public class OnlineTests : GameTest, IDisposable
 {
     static readonly HttpClient http = new HttpClient();
     readonly Servers servers;
     readonly string hall;
     readonly List<TcpClient> sockets = new List<TcpClient>();
 
-    public OnlineJobTests()
+    public OnlineTests()
     {
         int hallPort = FreePort(), gamePort = FreePort();
         Environment.SetEnvironmentVariable("WORDSEARCH_HALL_PORT", hallPort.ToString());
@@ -195,7 +195,7 @@ public class OnlineJobTests : GameTest, IDisposable
     static void DragAll() => Array.ForEach(Answer.instance.answers.ToArray(), Drag);
 
     [Fact]
-    public void Job11_HubSignsInInvitesAndListsFriends()
+    public void HubSignsInInvitesAndListsFriends()
     {
         Boot();
         Click("Online");
@@ -217,7 +217,7 @@ public class OnlineJobTests : GameTest, IDisposable
     }
 
     [Fact]
-    public void Job12_QuickMatchPairsBothPlayersOnOneLevel()
+    public void QuickMatchPairsBothPlayersOnOneLevel()
     {
         Boot();
         Click("Online");
@@ -241,7 +241,7 @@ public class OnlineJobTests : GameTest, IDisposable
     }
 
     [Fact]
-    public void Job13_WordsShowOnBothGridsAndTheServerDecides()
+    public void WordsShowOnBothGridsAndTheServerDecides()
     {
         var rival = Matched();
         var w = rival.Words;
@@ -259,7 +259,7 @@ public class OnlineJobTests : GameTest, IDisposable
     }
 
     [Fact]
-    public void Job14_RematchAskedAcceptedThenDeclinedThenANewOpponent()
+    public void RematchAskedAcceptedThenDeclinedThenANewOpponent()
     {
         var rival = Matched();
         Array.ForEach(rival.Words, rival.Take);
@@ -283,7 +283,7 @@ public class OnlineJobTests : GameTest, IDisposable
     }
 
     [Fact]
-    public void Job15_OfflineEndsAMatchAsALossAndASearchShowsRetryThatSearchesOnce()
+    public void OfflineEndsAMatchAsALossAndASearchShowsRetryThatSearchesOnce()
     {
         Matched();
         Application.internetReachability = NetworkReachability.NotReachable;

@@ -3,9 +3,9 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 6-10 of the design, played from Home through the Main and Endless scenes, and the hint and
+// Solo and endless play, from Home through the Main and Endless scenes, and the hint and
 // endless-timer rules they rest on.
-public class PlayJobTests : GameTest
+public class PlayTests : GameTest
 {
     static readonly Color Warning = new Color(252f / 255, 56f / 255, 80f / 255);
 
@@ -47,7 +47,7 @@ public class PlayJobTests : GameTest
     }
 
     [Fact]
-    public void Job06_SoloLevelIsFreshQueuedWordsFillFreedSlotsAndAllFoundWins()
+    public void SoloLevelIsFreshQueuedWordsFillFreedSlotsAndAllFoundWins()
     {
         Boot();
         var recent = Enumerable.Range(0, 10).ToList();
@@ -77,7 +77,7 @@ public class PlayJobTests : GameTest
     }
 
     [Fact]
-    public void Job07_HintsShowTheNextUnfoundWordUntilItIsFound()
+    public void HintsShowTheNextUnfoundWordUntilItIsFound()
     {
         Boot();
         Play("Normal", "Beginner");
@@ -103,7 +103,7 @@ public class PlayJobTests : GameTest
     }
 
     [Fact]
-    public void Job08_SoloWinRecordsTheTimeAndFliesMultipliedCoinsIn()
+    public void SoloWinRecordsTheTimeAndFliesMultipliedCoinsIn()
     {
         Boot();
         Play("Normal", "Beginner");
@@ -145,7 +145,7 @@ public class PlayJobTests : GameTest
     }
 
     [Fact]
-    public void Job09_PauseStopsTheClockResumesAndQuitsToCategories()
+    public void PauseStopsTheClockResumesAndQuitsToCategories()
     {
         Boot();
         Play("Normal", "Easy");
@@ -165,7 +165,7 @@ public class PlayJobTests : GameTest
     }
 
     [Fact]
-    public void Job10_EndlessCountsDownWordsAddTimeOneAdExtendsThenTheResultPays()
+    public void EndlessCountsDownWordsAddTimeOneAdExtendsThenTheResultPays()
     {
         Boot();
         Play("Endless");

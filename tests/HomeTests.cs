@@ -5,8 +5,9 @@ using UnityEngine;
 using Xunit;
 using ZKWCryptoPlayerPrefs;
 
-// Jobs 1-5 and 16-19 of the design, played through the host's Home and Category scenes.
-public class HomeJobTests : GameTest
+// The Home and Category screens, their dialogs, ads, the reminder and the shop, played through
+// the host.
+public class HomeTests : GameTest
 {
     static string Today => DateTime.Now.ToString("yyyy-MM-dd");
 
@@ -20,7 +21,7 @@ public class HomeJobTests : GameTest
     }
 
     [Fact]
-    public void Job01_FirstLaunchSetsUpTheGuestAndShowsHome()
+    public void FirstLaunchSetsUpTheGuestAndShowsHome()
     {
         Boot();
         var look = Look();
@@ -34,7 +35,7 @@ public class HomeJobTests : GameTest
     }
 
     [Fact]
-    public void Job02_DailyRewardOnALaterDayDoubledAndOncePerDay()
+    public void DailyRewardOnALaterDayDoubledAndOncePerDay()
     {
         Boot();
         CPlayerPrefs.SetString("install_day", DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd"));
@@ -61,7 +62,7 @@ public class HomeJobTests : GameTest
     }
 
     [Fact]
-    public void Job03_FreeCoinsExplainOnceThenPayOut()
+    public void FreeCoinsExplainOnceThenPayOut()
     {
         Boot();
         Click("Free coins");
@@ -78,7 +79,7 @@ public class HomeJobTests : GameTest
     }
 
     [Fact]
-    public void Job04_CategoriesListedUnlockedFirstAndEscapeGoesHome()
+    public void CategoriesListedUnlockedFirstAndEscapeGoesHome()
     {
         Boot();
         CUtils.SaveServerUnlock("2");
@@ -90,7 +91,7 @@ public class HomeJobTests : GameTest
     }
 
     [Fact]
-    public void Job05_UnlockCosts500AndIsSaved()
+    public void UnlockCosts500AndIsSaved()
     {
         Boot();
         Click("Play");
@@ -110,7 +111,7 @@ public class HomeJobTests : GameTest
     }
 
     [Fact]
-    public void Job16_AdsComeThroughTheWaterfallWithDefaultIds()
+    public void AdsComeThroughTheWaterfallWithDefaultIds()
     {
         Host.Boot();
         Application.internetReachability = NetworkReachability.NotReachable;
@@ -133,7 +134,7 @@ public class HomeJobTests : GameTest
     }
 
     [Fact]
-    public void Job17_ReminderAt20WhileAwayCancelledOnReturn()
+    public void ReminderAt20WhileAwayCancelledOnReturn()
     {
         Boot();
         var due = DateTime.Today.AddHours(20);
@@ -151,7 +152,7 @@ public class HomeJobTests : GameTest
     }
 
     [Fact]
-    public void Job18_ShopPurchaseIsAnsweredUnpaid()
+    public void ShopPurchaseIsAnsweredUnpaid()
     {
         Boot();
         Click("Remove ads");
@@ -162,7 +163,7 @@ public class HomeJobTests : GameTest
     }
 
     [Fact]
-    public void Job19_HomeButtonsAndTheirDialogs()
+    public void HomeButtonsAndTheirDialogs()
     {
         Boot();
         Click("Settings");
